@@ -1,0 +1,112 @@
+/**
+ * Single Spitter:
+ * Used to split or distribute light over 3 directions - Left, Right, and Bottom
+ * CAUTION: Whenever make changes here, we need to update others too like V2_ToolSplitter.cs
+ ***/
+using UnityEngine;
+using System;
+using System.Linq;                                                  // Provides LINQ query operations
+
+public class V2_ToolSpitter3Way : MonoBehaviour {
+    public bool isSendingLight;
+    V2_ToolController c_ToolControl;
+    public GameObject objExplosion; // Explosion to Play when Bomb Hits
+
+    public MapBlockColor[] myColorizer;
+    public ParticleSystem[] myParSystem;
+	// Use this for initialization
+	void Start () {
+        c_ToolControl = gameObject.GetComponent<V2_ToolController>();
+        myColorizer = gameObject.GetComponentsInChildren<MapBlockColor>();
+        myParSystem = gameObject.GetComponentsInChildren<ParticleSystem>();
+	}
+    void FixedUpdate()
+    {
+        // Shoot out the Light on Activation
+        if (c_ToolControl.isSimulating && c_ToolControl.lightOnF && !isSendingLight)
+        {
+            isSendingLight = true;
+            SendLight();
+        }
+    }
+    void SendLight()
+    {
+        // Get the ColorID that was sent to the Tool
+        int colorID = (int)c_ToolControl.colorID_F.ColorToID();
+
+        // Set the Particle Colors Accordingly
+        switch (colorID)
+        {
+            case 0: // Red
+                myParSystem[0].startColor = c_ToolControl.colR;
+                myParSystem[1].startColor = c_ToolControl.colR;
+                myParSystem[2].startColor = c_ToolControl.colR;
+                myParSystem[3].startColor = c_ToolControl.colR;
+                myParSystem[4].startColor = c_ToolControl.colR;
+                myParSystem[5].startColor = c_ToolControl.colR;
+                break;
+            case 1: // Green
+                myParSystem[0].startColor = c_ToolControl.colG;
+                myParSystem[1].startColor = c_ToolControl.colG;
+                myParSystem[2].startColor = c_ToolControl.colG;
+                myParSystem[3].startColor = c_ToolControl.colG;
+                myParSystem[4].startColor = c_ToolControl.colG;
+                myParSystem[5].startColor = c_ToolControl.colG;
+                break;
+            case 2: // Blue
+                myParSystem[0].startColor = c_ToolControl.colB;
+                myParSystem[1].startColor = c_ToolControl.colB;
+                myParSystem[2].startColor = c_ToolControl.colB;
+                myParSystem[3].startColor = c_ToolControl.colB;
+                myParSystem[4].startColor = c_ToolControl.colB;
+                myParSystem[5].startColor = c_ToolControl.colB;
+                break;
+            case 3: // R/B/G
+                myParSystem[0].startColor = c_ToolControl.colR;
+                myParSystem[1].startColor = c_ToolControl.colR;
+                myParSystem[2].startColor = c_ToolControl.colB;
+                myParSystem[3].startColor = c_ToolControl.colB;
+                myParSystem[4].startColor = c_ToolControl.colG;
+                myParSystem[5].startColor = c_ToolControl.colG;
+                break;
+            default:
+                myParSystem[0].startColor = c_ToolControl.colW;
+                myParSystem[1].startColor = c_ToolControl.colW;
+                break;
+
+        }
+
+        // Blocker Effect
+        if (myParSystem[0].startColor.ColorToID() == 3)
+        {
+            Instantiate(objExplosion, transform.position, Quaternion.identity); // Instantiate the Explosion at the Trigger Position
+
+        }
+        else
+        {
+            foreach (ParticleSystem part in myParSystem)
+            {
+                part.Play();
+            }
+
+            // Left Channel
+            myColorizer[0].colorID = (int)myParSystem[0].startColor.ColorToID();
+            myColorizer[0].directID = "R";
+            myColorizer[0].isColoring = true;
+
+            // Right Channel
+            myColorizer[1].colorID = (int)myParSystem[2].startColor.ColorToID();
+            myColorizer[1].directID = "L";
+            myColorizer[1].isColoring = true;
+
+            // Bottom Channel
+            myColorizer[2].colorID = (int)myParSystem[4].startColor.ColorToID();
+            myColorizer[2].directID = "B";
+            myColorizer[2].isColoring = true;
+
+            if (Convert.ToBoolean(PlayerPrefs.GetInt("s_soundeffects", 1)))
+                audio.Play();
+        }
+
+    }
+}
