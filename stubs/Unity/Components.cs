@@ -39,29 +39,57 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
+        /// <summary>World to local space as a 3x3 matrix and a translation, kept while nothing moves.</summary>
+        [NonSerialized] float[] toLocal;
+        [NonSerialized] int toLocalStamp = -1;
+
+        static float[] WorldToLocal(Transform t)
+        {
+            float[] p = t.parent == null ? new float[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0 } : WorldToLocal(t.parent);
+            Quaternion q = Quaternion.Inverse(t.localRotation);
+            float[] r = {
+                1 - 2 * (q.y * q.y + q.z * q.z), 2 * (q.x * q.y - q.w * q.z), 2 * (q.x * q.z + q.w * q.y),
+                2 * (q.x * q.y + q.w * q.z), 1 - 2 * (q.x * q.x + q.z * q.z), 2 * (q.y * q.z - q.w * q.x),
+                2 * (q.x * q.z - q.w * q.y), 2 * (q.y * q.z + q.w * q.x), 1 - 2 * (q.x * q.x + q.y * q.y) };
+            Vector3 sc = t.localScale, tp = t.localPosition;
+            float[] inv = { 1 / sc.x, 1 / sc.y, 1 / sc.z }, d = { p[9] - tp.x, p[10] - tp.y, p[11] - tp.z };
+            var m = new float[12];
+            for (int i = 0; i < 3; i++)
+            {
+                for (int j = 0; j < 3; j++)
+                    m[i * 3 + j] = inv[i] * (r[i * 3] * p[j] + r[i * 3 + 1] * p[3 + j] + r[i * 3 + 2] * p[6 + j]);
+                m[9 + i] = inv[i] * (r[i * 3] * d[0] + r[i * 3 + 1] * d[1] + r[i * 3 + 2] * d[2]);
+            }
+            return m;
+        }
+
         /// <summary>World distance at which the ray enters the box; false if it starts inside or misses.</summary>
         internal bool Entered(Ray ray, out float distance)
         {
             distance = 0;
-            Vector3 o = transform.InverseTransformPoint(ray.origin);
-            Vector3 d = transform.InverseTransformVector(ray.direction);
-            float[] oo = { o.x, o.y, o.z }, dd = { d.x, d.y, d.z };
-            float[] lo = { center.x - size.x / 2, center.y - size.y / 2, center.z - size.z / 2 };
-            float[] hi = { center.x + size.x / 2, center.y + size.y / 2, center.z + size.z / 2 };
-            if (Enumerable.Range(0, 3).All(i => oo[i] > lo[i] && oo[i] < hi[i])) return false;
+            int stamp = transform.ChainStamp();
+            if (stamp != toLocalStamp) { toLocal = WorldToLocal(transform); toLocalStamp = stamp; }
+            float[] m = toLocal;
+            Vector3 a = ray.origin, v = ray.direction;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            bool inside = true;
             for (int i = 0; i < 3; i++)
             {
-                if (Math.Abs(dd[i]) < 1e-7f)
+                float o = m[i * 3] * a.x + m[i * 3 + 1] * a.y + m[i * 3 + 2] * a.z + m[9 + i];
+                float d = m[i * 3] * v.x + m[i * 3 + 1] * v.y + m[i * 3 + 2] * v.z;
+                float c = i == 0 ? center.x : i == 1 ? center.y : center.z, h = (i == 0 ? size.x : i == 1 ? size.y : size.z) / 2;
+                float lo = c - h, hi = c + h;
+                inside &= o > lo && o < hi;
+                if (Math.Abs(d) < 1e-7f)
                 {
-                    if (oo[i] < lo[i] || oo[i] > hi[i]) return false;
+                    if (o < lo || o > hi) return false;
                     continue;
                 }
-                float t1 = (lo[i] - oo[i]) / dd[i], t2 = (hi[i] - oo[i]) / dd[i];
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
                 tmin = Math.Max(tmin, Math.Min(t1, t2));
                 tmax = Math.Min(tmax, Math.Max(t1, t2));
             }
-            if (tmax < tmin || tmin < 0) return false;
+            if (inside || tmax < tmin || tmin < 0) return false;
             distance = tmin;
             return true;
         }
@@ -82,10 +110,10 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit { distance = float.PositiveInfinity };
-            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            foreach (BoxCollider box in Engine.Active<BoxCollider>())
             {
                 float d;
-                if (box.enabled && (layerMask & (1 << box.gameObject.layer)) != 0 && box.Entered(ray, out d)
+                if (box.enabled && !box.destroyed && (layerMask & (1 << box.gameObject.layer)) != 0 && box.Entered(ray, out d)
                     && d <= maxDistance && d < hitInfo.distance)
                     hitInfo = new RaycastHit { collider = box, distance = d, point = ray.origin + ray.direction * d };
             }
@@ -109,7 +137,7 @@ namespace UnityEngine
         /// </summary>
         internal static void DeliverCollisions()
         {
-            foreach (ParticleSystem ps in Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying))
+            foreach (ParticleSystem ps in Engine.Active<ParticleSystem>().Where(p => p.isPlaying && !p.destroyed))
             {
                 RaycastHit hit;
                 if (Physics.Raycast(new Ray(ps.transform.position, ps.transform.forward), out hit, 100f, ~0))

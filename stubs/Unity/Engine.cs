@@ -20,6 +20,8 @@ namespace UnityEngine
         public static readonly List<string> Errors = new List<string>();
         public static bool QuitRequested;
         public static int FrameCount { get; private set; }
+        /// <summary>How many scenes have been loaded so far.</summary>
+        public static int Loads { get; private set; }
 
         internal static bool creatingAssets;
         internal static int nextId;
@@ -30,7 +32,7 @@ namespace UnityEngine
         static List<Object> pendingDestroy = new List<Object>();
         static int pendingLevel = -1, suspendAwake;
         static GameObject pressTarget;
-        static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static int NextId() { return ++nextId; }
         internal static double Now { get { return FrameCount * (double)FrameTime; } }
@@ -39,6 +41,7 @@ namespace UnityEngine
         public static void Reset(string dataPath)
         {
             sceneObjects = new List<GameObject>();
+            version++;
             sceneComponents = new List<Component>();
             pendingStart = new List<MonoBehaviour>();
             coroutines = new List<Coroutine>();
@@ -46,6 +49,7 @@ namespace UnityEngine
             pendingLevel = -1;
             pressTarget = null;
             FrameCount = 0;
+            Loads = 0;
             QuitRequested = false;
             Events.Clear();
             Errors.Clear();
@@ -70,12 +74,32 @@ namespace UnityEngine
             public void Dispose() { creatingAssets = before; }
         }
 
-        internal static void Register(GameObject go) { if (!go.isAsset) sceneObjects.Add(go); }
+        internal static void Register(GameObject go) { if (!go.isAsset) { sceneObjects.Add(go); version++; } }
+
+        /// <summary>Counts changes to what is in the scene and active, so that lookups can be cached.</summary>
+        internal static int version, stamps;
+        static int activeVersion = -1;
+        static List<GameObject> active;
+        static readonly Dictionary<Type, KeyValuePair<int, Array>> found = new Dictionary<Type, KeyValuePair<int, Array>>();
 
         /// <summary>Scene roots in creation order, then depth first; inactive branches skipped.</summary>
-        internal static IEnumerable<GameObject> ActiveObjects()
+        internal static List<GameObject> ActiveObjects()
         {
-            return sceneObjects.Where(go => go.transform.parent == null && !go.destroyed).ToList().SelectMany(go => go.ActiveTree());
+            if (activeVersion != version)
+            {
+                active = sceneObjects.Where(go => go.transform.parent == null && !go.destroyed).ToList().SelectMany(go => go.ActiveTree()).ToList();
+                activeVersion = version;
+            }
+            return active;
+        }
+
+        /// <summary>The active objects' components of a type; the same array until the scene changes.</summary>
+        internal static T[] Active<T>()
+        {
+            KeyValuePair<int, Array> entry;
+            if (!found.TryGetValue(typeof(T), out entry) || entry.Key != version)
+                found[typeof(T)] = entry = new KeyValuePair<int, Array>(version, ActiveObjects().SelectMany(go => go.components.OfType<T>()).ToArray());
+            return (T[])entry.Value;
         }
 
         public static IEnumerable<GameObject> Roots()
@@ -133,7 +157,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMessage(Type type, string name, int parameters)
         {
-            string key = type.FullName + "." + name + "/" + parameters;
+            var key = (type, name, parameters);
             MethodInfo m;
             if (messages.TryGetValue(key, out m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -208,6 +232,7 @@ namespace UnityEngine
             RunPendingStarts();
             foreach (GameObject root in Roots().Where(go => !go.kept).ToArray()) DestroyNow(root);
             Application.loadedLevel = level;
+            Loads++;
             List<GameObject> before = Roots().ToList();
             suspendAwake++;
             try { SceneBuilder(level); }
@@ -330,6 +355,7 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray()) DestroyComponent(c);
             go.destroyed = true;
             sceneObjects.Remove(go);
+            version++;
         }
 
         static void DestroyComponent(Component c)
@@ -338,6 +364,7 @@ namespace UnityEngine
             if (!(c is Transform)) c.gameObject.components.Remove(c);
             sceneComponents.Remove(c);
             pendingStart.Remove(c as MonoBehaviour);
+            version++;
         }
 
         // ---- coroutines ----

@@ -48,7 +48,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.ActiveObjects().SelectMany(go => go.components).OfType<T>().Where(c => !IsNull(c)).ToArray();
+            return Engine.Active<T>().Where(c => !IsNull(c)).ToArray();
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
@@ -83,6 +83,7 @@ namespace UnityEngine
             c.gameObject = this;
             components.Add(c);
             if (!isAsset) Engine.sceneComponents.Add(c);
+            Engine.version++;
         }
 
         public bool activeSelf { get { return active; } }
@@ -95,6 +96,7 @@ namespace UnityEngine
         {
             if (value == active) return;
             active = value;
+            Engine.version++;
             if (value && activeInHierarchy) Engine.Activate(this);
         }
 
@@ -217,25 +219,30 @@ namespace UnityEngine
         Vector3 m_LocalScale = Vector3.one;
         [NonSerialized] Transform m_Parent;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
+        /// <summary>Changes whenever this transform moves, turns, scales or changes parent.</summary>
+        [NonSerialized] internal int stamp = ++Engine.stamps;
 
-        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
-        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; stamp = ++Engine.stamps; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; stamp = ++Engine.stamps; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; stamp = ++Engine.stamps; } }
+
+        /// <summary>The newest stamp of this transform and its parents.</summary>
+        internal int ChainStamp() { return m_Parent == null ? stamp : Math.Max(stamp, m_Parent.ChainStamp()); }
 
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-            set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+            set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-            set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+            set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
@@ -255,6 +262,7 @@ namespace UnityEngine
             if (m_Parent == null) return;
             m_Parent.children.Remove(this);
             m_Parent.children.Insert(Math.Min(index, m_Parent.children.Count), this);
+            Engine.version++;
         }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
@@ -266,12 +274,14 @@ namespace UnityEngine
             if (m_Parent != null) m_Parent.children.Remove(this);
             m_Parent = parent;
             if (parent != null) parent.children.Add(this);
+            stamp = ++Engine.stamps;
+            Engine.version++;
             if (worldPositionStays)
             {
                 position = pos;
                 rotation = rot;
                 Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
-                m_LocalScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
+                localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
             }
         }
 
@@ -279,6 +289,7 @@ namespace UnityEngine
         {
             if (m_Parent != null) m_Parent.children.Remove(this);
             m_Parent = null;
+            Engine.version++;
         }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -306,7 +317,7 @@ namespace UnityEngine
         public void Translate(Vector3 translation) { position = position + rotation * translation; }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
-        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
+        public void Rotate(Vector3 eulers) { localRotation = m_LocalRotation * Quaternion.Euler(eulers); }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
