@@ -89,7 +89,9 @@ public class GameHost
         catch (InvalidOperationException e) { return e.Message + "\n"; }
         catch (IndexOutOfRangeException) { return "Missing argument. " + Commands + "\n"; }
         catch (FormatException) { return "Not a number. " + Commands + "\n"; }
+        int loads = Engine.Loads;
         Engine.RunFrame();
+        if (Engine.Loads != loads) Engine.RunFrame();
         return "";
     }
 

@@ -183,6 +183,118 @@ UIController +uGUI_MainMenu +uGUI_Settings +ThemeController +uGUI_SelectLevel +u
       b_MessageBox_Quit_Yes tx_MessageBox_Quit_Yes
       b_MessageBox_Quit_No tx_MessageBox_Quit_No";
 
+    const string Board = @"
+Game~Controller +LevelGenerator {0}+MapPlacement
+Map~Ground
+PerspCamera +Camera +CameraRotateAround #MainCamera
+-OrthoCamera +Camera +CameraPanAround
+UIController +AudioSource +uGUI_SidebarTools +uGUI_ToolEditor {1}
+  Canvas +CanvasScaler";
+
+    const string Player = @"
+    tx_Budget
+    p_SidebarTools
+      b_LightReflector +RawImage ""Reflector""
+      tx_ReflectorCost ""$50""
+      b_LightMixer +RawImage ""Mixer""
+      -p_MixerList
+        b_LightMixer2Way +RawImage ""2-Way Mixer""
+        b_LightMixer3Way +RawImage ""3-Way Mixer""
+      tx_MixerCost ""$125 / $175""
+      b_LightSplitter +RawImage ""Splitter""
+      -p_SplitterList
+        b_LightSplitter2Way +RawImage ""2-Way Splitter""
+        b_LightSplitter3Way +RawImage ""3-Way Splitter""
+      tx_SplitterCost ""$300 / $400""
+    b_Simulate ""Simulate""
+    -b_Abort ""Abort""
+    -b_CancelPlacement tx_CancelPlacement
+    b_Camera ""Camera""
+    b_Help ""Help""
+    b_Menu ""Menu""
+    -p_Menu
+      b_GoToMenu tx_GoToMenu
+      b_GoToEditor tx_GoToEditor
+      b_ResetLevel tx_ResetLevel
+      b_Return tx_Return
+    -p_ToolEditor
+      b_Move ""Move""
+      b_Rotate ""Rotate""
+      b_Destroy ""Destroy""
+      b_Finalize ""Done""" + Help + @"
+    -p_LevelComplete
+      tx_LevelComplete
+      img_Objective1
+        tx_Objective1
+      img_Objective2
+        tx_Objective2
+      img_Objective3
+        tx_Objective3
+      b_MainMenu_LC tx_MainMenu_LC
+      -b_NextLevel_LC tx_NextLevel
+      -b_Publish_LC tx_Publish
+      -b_Rate tx_Rate
+      b_ReplayWithConfig tx_ReplayWithConfig
+    -p_LevelFailed
+      b_MainMenu_LF tx_MainMenu_LF
+      b_Reset_LF tx_Reset
+      -b_Editor_LF tx_Editor
+      -b_Rearrange_LF tx_Rearrange
+      b_AdRearrange_LF tx_AdRearrange
+      -b_ResetKey_LF tx_UseResetKey
+    -p_PublishLevel
+      tx_Title
+      tx_Name
+      fieldName :Input
+      tx_Desc
+      fieldDesc :Input
+      tx_Debug
+      b_Publish tx_Publish
+      -b_Rearrange tx_Rearrange
+      b_Cancel tx_Cancel
+      -b_GoToMenu tx_GoToMenu
+      -p_Publishing
+        img_Yielding +Animation
+        tx_Publishing
+    -p_RateLevel
+      tx_Title
+      tx_RateString
+      b_1Star ""1""
+      b_2Star ""2""
+      b_3Star ""3""
+      b_4Star ""4""
+      b_5Star ""5""
+      b_Submit tx_Submit
+      b_Cancel tx_Cancel
+      -b_GoToMenu tx_GoToMenu
+      -p_Rating
+        img_Yielding +Animation
+        tx_Rating";
+
+    const string Editor = @"
+    p_SidebarTools
+      b_LightEmitter +RawImage ""Emitter""
+      b_LightReceiver +RawImage ""Receiver""
+      b_LightBlock +RawImage ""Block""
+    -b_CancelPlacement tx_CancelPlacement
+    b_Camera ""Camera""
+    b_Menu ""Menu""
+    -p_Menu
+      b_TestLevel tx_TestLevel
+      b_QuickSave tx_QuickSave
+      b_SaveQuit tx_SaveQuit
+      b_Return tx_Return
+    -p_ToolEditor
+      b_Move ""Move""
+      b_Rotate ""Rotate""
+      b_Color ""Colour""
+      -p_ColorPicker
+        b_Red :Toggle ""Red""
+        b_Green :Toggle ""Green""
+        b_Blue :Toggle ""Blue""
+      b_Destroy ""Destroy""
+      b_Finalize ""Done""";
+
     /// <summary>Each script's own panel, where its fields are looked for first.</summary>
     static readonly Dictionary<string, string> panels = new Dictionary<string, string>
     {
@@ -214,6 +326,20 @@ UIController +uGUI_MainMenu +uGUI_Settings +ThemeController +uGUI_SelectLevel +u
             size.wholeNumbers = true;
             size.value = 5;
             Layout.Find("sl_UIScale").GetComponent<Slider>().minValue = 0.5f;
+        }
+        else
+        {
+            Layout.Build(string.Format(Board, level == 2 ? "+LevelChecker " : "",
+                level == 2 ? "+uGUI_PublishLevel +uGUI_RateLevel +uGUI_Help +TutorialController" : "") + (level == 2 ? Player : Editor));
+            Layout.Find("PerspCamera").transform.position = new Vector3(0, 12, -10);
+            Layout.Find("PerspCamera").transform.eulerAngles = new Vector3(50, 0, 0);
+            Camera ortho = Layout.Find("OrthoCamera").GetComponent<Camera>();
+            ortho.transform.position = new Vector3(0, 20, 0);
+            ortho.transform.eulerAngles = new Vector3(90, 0, 0);
+            ortho.orthographic = true;
+            ortho.orthographicSize = 8;
+            foreach (string objective in new[] { "img_Objective1", "img_Objective2", "img_Objective3" })
+                if (Layout.Find(objective) != null) Layout.Find(objective).GetComponent<Image>().color = new Color(1, 1, 1, 0.3f);
         }
         Layout.Wire(prefabs, aliases, panels);
     }
