@@ -396,7 +396,8 @@ UIController +AudioSource +uGUI_SidebarTools +uGUI_ToolEditor {1}
     {
         var go = new GameObject(name, typeof(BoxCollider), typeof(Renderer), typeof(AudioSource)) { tag = "Tool", layer = ToolLayer };
         go.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
-        go.GetComponent<BoxCollider>().size = new Vector3(2.5f, 2.5f, 2.5f);
+        // The block is as small as the side colliders V2_ToolController shrinks for it (45%).
+        go.GetComponent<BoxCollider>().size = toolID == 6 ? new Vector3(1.125f, 1.125f, 1.125f) : new Vector3(2.5f, 2.5f, 2.5f);
         go.GetComponent<Renderer>().materials = toolID == 6
             ? new[] { new Material { color = new Color(0.5f, 0.5f, 0.5f) } } : new[] { new Material(), new Material() };
         var controller = go.AddComponent<V2_ToolController>();
