@@ -36,4 +36,33 @@ public sealed class Play : IDisposable
     }
 
     public void Dispose() { Directory.Delete(Data, true); }
+
+    /// <summary>Opens an official level from Select Level: group "5" and number 2 open 02_5.</summary>
+    public static string[] Open(string group, int number)
+    {
+        return new[] { "click b_SelectLevel", "click b_" + group, "click cont" + group + "/" + number };
+    }
+
+    /// <summary>Places a tool from the sidebar button and turns it by 90 degrees in the tool editor.</summary>
+    public static string[] Place(string button, int x, int z, int turns = 0)
+    {
+        var commands = new List<string> { "click " + button, "tap " + x + " " + z };
+        if (turns > 0)
+        {
+            commands.Add("tap " + x + " " + z);
+            commands.AddRange(Enumerable.Repeat("click b_Rotate", turns));
+            commands.Add("click b_Finalize");
+        }
+        return commands.ToArray();
+    }
+
+    /// <summary>The board cell at x, z in a shown screen.</summary>
+    public static string Cell(string screen, int x, int z)
+    {
+        string[] lines = screen.Split('\n');
+        int board = Array.FindIndex(lines, l => l.StartsWith("Board "));
+        int[] xs = lines[board + 1].Substring(5).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+        string row = lines.Skip(board + 2).First(l => l.Substring(0, 5).Trim() == z.ToString());
+        return row.Substring(5 + 4 * Array.IndexOf(xs, x), 4).Trim();
+    }
 }
