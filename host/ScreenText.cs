@@ -138,6 +138,8 @@ static class ScreenText
         sb.AppendLine("  E emitter, R receiver, B block, F reflector, M/W 2-/3-way mixer, S/T 2-/3-way splitter;");
         sb.AppendLine("  colours " + Colours + " (red green blue white black yellow magenta cyan); facing ^ > v <;");
         sb.AppendLine("  a lone letter is a painted tile, * an explosion, + a free and x a taken tile while placing");
+        foreach (GameObject mark in Engine.Roots().Where(go => go.name == "Highlight(Clone)"))
+            sb.AppendLine("Highlight over " + Key(mark.transform.position).Replace(",", " "));
     }
 
     static string Key(Vector3 p) { return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.z); }
