@@ -35,6 +35,9 @@ public sealed class Play : IDisposable
         return host.Run("show");
     }
 
+    /// <summary>Quits and starts the game again on the same saved data.</summary>
+    public void Restart() { host = new GameHost(Data); }
+
     public void Dispose() { Directory.Delete(Data, true); }
 
     /// <summary>Opens an official level from Select Level: group "5" and number 2 open 02_5.</summary>
