@@ -106,13 +106,17 @@ public class GameHost
 
     /// <summary>
     /// The first active control whose object name or label is the last part of the path; earlier
-    /// parts name its ancestors, e.g. "cont5/2".
+    /// parts name its ancestors, e.g. "cont5/2", and "#N" picks the Nth match, e.g. "b_Load#2".
     /// </summary>
     public static T Control<T>(string path) where T : Component
     {
         string[] parts = path.Trim().Split('/');
+        string[] last = parts.Last().Split('#');
+        int nth = last.Length > 1 ? int.Parse(last[1]) : 1;
+        parts[parts.Length - 1] = last[0];
         T found = Engine.Roots().SelectMany(ScreenText.Active).Select(go => go.GetComponent<T>())
-            .FirstOrDefault(c => c != null && (c.name == parts.Last() || ScreenText.Label(c.gameObject) == parts.Last()) && Under(c.transform, parts));
+            .Where(c => c != null && (c.name == last[0] || ScreenText.Label(c.gameObject) == last[0]) && Under(c.transform, parts))
+            .Skip(nth - 1).FirstOrDefault();
         if (found == null) throw new InvalidOperationException("No active " + typeof(T).Name + " named " + path.Trim());
         return found;
     }

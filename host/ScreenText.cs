@@ -120,7 +120,9 @@ static class ScreenText
         {
             V2_ToolController t = tool.GetComponent<V2_ToolController>();
             string code = "?ERFMSBWT"[t.toolID] + (t.toolID == 1 || t.toolID == 2 ? Colour(t.colorID) : "");
-            cells[Key(tool.transform.position)] = t.toolID == 6 ? code : code + "^>v<"[Mathf.RoundToInt(tool.transform.eulerAngles.y / 90) % 4];
+            string key = Key(tool.transform.position), under;
+            cells.TryGetValue(key, out under);
+            cells[key] = (t.toolID == 6 ? code : code + "^>v<"[Mathf.RoundToInt(tool.transform.eulerAngles.y / 90) % 4]) + (under == "x" ? "x" : "");
         }
         foreach (GameObject boom in GameObject.FindGameObjectsWithTag("Explosion")) cells[Key(boom.transform.position)] = "*";
         sb.AppendLine("Board " + level.mapSizeX + "x" + level.mapSizeY + " (tap X Z):");
@@ -137,7 +139,7 @@ static class ScreenText
         }
         sb.AppendLine("  E emitter, R receiver, B block, F reflector, M/W 2-/3-way mixer, S/T 2-/3-way splitter;");
         sb.AppendLine("  colours " + Colours + " (red green blue white black yellow magenta cyan); facing ^ > v <;");
-        sb.AppendLine("  a lone letter is a painted tile, * an explosion, + a free and x a taken tile while placing");
+        sb.AppendLine("  a lone letter is a painted tile, * an explosion, + a free and x a taken tile while placing (after its tool)");
         foreach (GameObject mark in Engine.Roots().Where(go => go.name == "Highlight(Clone)"))
             sb.AppendLine("Highlight over " + Key(mark.transform.position).Replace(",", " "));
     }
