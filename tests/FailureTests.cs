@@ -84,4 +84,21 @@ public class FailureTests
             Assert.Equal(1, PlayerPrefs.GetInt("s_AdsLeft"));
         }
     }
+
+    [Fact]
+    public void WhileTestingAnOwnLevelRearrangeKeepsTheToolsAndClearsTheRun()
+    {
+        using (var game = new Play("hasPlayed=1"))
+        {
+            game.SaveLevel("Levels", "blocked.xml", "Blocked", "notset", 5, "1 0 -2 0 0", "6 0 0 0 0", "2 2 2 270 0");
+            string failed = game.Do("click b_LevelEditor", "click b_LoadExisting", "click b_ReloadLevels", "click b_Load", "click b_Menu", "click b_TestLevel",
+                "click b_LightReflector", "tap -2 2", "click b_Simulate", "wait 2.1");
+            Assert.Contains("p_LevelFailed\n  [b_Editor_LF] Go To Editor\n  [b_Rearrange_LF] Rearrange\n", failed);
+            Assert.Equal("*", Play.Cell(failed, 0, 0));
+            string rearranged = game.Do("click b_Rearrange_LF");
+            Assert.DoesNotContain("p_LevelFailed", rearranged);
+            Assert.Equal("B F^", Play.Cell(rearranged, 0, 0) + " " + Play.Cell(rearranged, -2, 2));
+            Assert.Contains("[b_Simulate] Simulate", rearranged);
+        }
+    }
 }

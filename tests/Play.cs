@@ -35,6 +35,24 @@ public sealed class Play : IDisposable
         return host.Run("show");
     }
 
+    /// <summary>
+    /// Writes a level file into a folder of the saved data (Levels or Downloaded); each tool is
+    /// "toolID x z yaw colourID".
+    /// </summary>
+    public void SaveLevel(string folder, string file, string name, string id, int size, params string[] tools)
+    {
+        Directory.CreateDirectory(Path.Combine(Data, folder));
+        var lines = new List<string> { "<Level>", string.Format("  <LevelData ID=\"{0}\" Name=\"{1}\" Desc=\"A test\" Creator=\"\" SizeX=\"{2}\" SizeY=\"{2}\" Budget=\"100\" />", id, name, size) };
+        foreach (string tool in tools)
+        {
+            int[] t = tool.Split(' ').Select(int.Parse).ToArray();
+            lines.Add(string.Format("  <ToolData ToolID=\"{0}\" BlockID=\"{1}\" ColorID=\"{5}\" PosX=\"{2}\" PosY=\"1\" PosZ=\"{3}\" RotX=\"0\" RotY=\"{4}\" RotZ=\"0\" />",
+                t[0], (t[1] + size / 2) * size + t[2] + size / 2, t[1], t[2], t[3], t[4]));
+        }
+        lines.Add("</Level>");
+        File.WriteAllLines(Path.Combine(Data, folder, file), lines);
+    }
+
     /// <summary>Quits and starts the game again on the same saved data.</summary>
     public void Restart() { host = new GameHost(Data); }
 
