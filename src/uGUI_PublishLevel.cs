@@ -258,11 +258,13 @@ public class uGUI_PublishLevel : MonoBehaviour {
 			b_GoToMenu.gameObject.SetActive(true);
 		}
 
-		// Runs whatever the outcome. If the name was unchanged this deletes the file just written,
-		// and the save below recreates it.
+		// Runs whatever the outcome. The file under the old name and the one just written under the
+		// new name are both deleted, so the save below recreates the level with the ID it now has;
+		// LevelToXml would otherwise keep the ID already in the file.
 		string filepath = Application.persistentDataPath + "/Levels/" + oldFileName.ToLower() + ".xml";
 		System.IO.FileInfo levelFile = new System.IO.FileInfo(filepath);
 		levelFile.Delete();
+		new System.IO.FileInfo(Application.persistentDataPath + "/Levels/" + name.ToLower() + ".xml").Delete();
 		
 		myLevel.levelName = name;
 		myLevel.levelDesc = desc;
