@@ -35,14 +35,10 @@ public sealed class Play : IDisposable
         return host.Run("show");
     }
 
-    /// <summary>
-    /// Writes a level file into a folder of the saved data (Levels or Downloaded); each tool is
-    /// "toolID x z yaw colourID".
-    /// </summary>
-    public void SaveLevel(string folder, string file, string name, string id, int size, params string[] tools)
+    /// <summary>A level's XML as the game writes it; each tool is "toolID x z yaw colourID".</summary>
+    public static string LevelXml(string name, string id, int size, params string[] tools)
     {
-        Directory.CreateDirectory(Path.Combine(Data, folder));
-        var lines = new List<string> { "<Level>", string.Format("  <LevelData ID=\"{0}\" Name=\"{1}\" Desc=\"A test\" Creator=\"\" SizeX=\"{2}\" SizeY=\"{2}\" Budget=\"100\" />", id, name, size) };
+        var lines = new List<string> { "<Level>", string.Format("  <LevelData ID=\"{0}\" Name=\"{1}\" Desc=\"A test\" Creator=\"\" SizeX=\"{2}\" SizeY=\"{2}\" Budget=\"300\" />", id, name, size) };
         foreach (string tool in tools)
         {
             int[] t = tool.Split(' ').Select(int.Parse).ToArray();
@@ -50,7 +46,14 @@ public sealed class Play : IDisposable
                 t[0], (t[1] + size / 2) * size + t[2] + size / 2, t[1], t[2], t[3], t[4]));
         }
         lines.Add("</Level>");
-        File.WriteAllLines(Path.Combine(Data, folder, file), lines);
+        return string.Join("\n", lines);
+    }
+
+    /// <summary>Writes a level file into a folder of the saved data (Levels or Downloaded).</summary>
+    public void SaveLevel(string folder, string file, string name, string id, int size, params string[] tools)
+    {
+        Directory.CreateDirectory(Path.Combine(Data, folder));
+        File.WriteAllText(Path.Combine(Data, folder, file), LevelXml(name, id, size, tools));
     }
 
     /// <summary>Quits and starts the game again on the same saved data.</summary>
