@@ -1,5 +1,4 @@
 using System.Linq;
-using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -47,9 +46,9 @@ public class FailureTests
     [Fact]
     public void AResetKeyIsOfferedOnlyWithFullAccessAndCountsDown()
     {
+        using (new FullAccess())
         using (var game = new Play("hasPlayed=1", "r_Keys=2"))
         {
-            StoreInventory.GiveItem("full_access", 1);
             string failed = game.Do(Steps(intoTheBlock, new[] { "wait 1.1" }));
             Assert.Contains("[b_ResetKey_LF] Use Reset Key (2 left)", failed);
             string kept = game.Do("click b_ResetKey_LF");
@@ -77,9 +76,9 @@ public class FailureTests
             Assert.Contains("> Ad shown and watched to the end", game.Do(Steps(intoTheBlock, new[] { "wait 1.1", "click b_Reset_LF" })));
             Assert.Equal(5, PlayerPrefs.GetInt("s_AdsLeft"));
         }
+        using (new FullAccess())
         using (var game = new Play("hasPlayed=1", "s_AdsLeft=1"))
         {
-            StoreInventory.GiveItem("full_access", 1);
             Assert.DoesNotContain("> Ad", game.Do(solve));
             Assert.Equal(1, PlayerPrefs.GetInt("s_AdsLeft"));
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -89,4 +90,11 @@ public sealed class Play : IDisposable
         string row = lines.Skip(board + 2).First(l => l.Substring(0, 5).Trim() == z.ToString());
         return row.Substring(5 + 4 * Array.IndexOf(xs, x), 4).Trim();
     }
+}
+
+/// <summary>The full-access item owned, as only a test's own call can give it; taken back at the end.</summary>
+public sealed class FullAccess : IDisposable
+{
+    public FullAccess() { StoreInventory.GiveItem("full_access", 1); }
+    public void Dispose() { StoreInventory.GiveItem("full_access", -StoreInventory.GetItemBalance("full_access")); }
 }

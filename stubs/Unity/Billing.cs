@@ -1,5 +1,6 @@
 // Stand-in for the in-app billing service (Soomla.Store). Nothing can be bought here: BuyItem answers
-// unpaid and every balance is 0, unless a test's own call gives one (StoreInventory.GiveItem).
+// unpaid and every balance is 0, unless a test's own call gives one (StoreInventory.GiveItem). Like
+// the store's own records, balances outlive a restart of the game.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -94,6 +95,9 @@ namespace Soomla.Store
         }
 
         internal static void Initialized() { if (OnSoomlaStoreInitialized != null) OnSoomlaStoreInitialized(); }
+
+        /// <summary>For a test's own call: the market reports that the item was refunded.</summary>
+        public static void MarketRefund(PurchasableVirtualItem item) { if (OnMarketRefund != null) OnMarketRefund(item); }
     }
 
     public static class SoomlaStore
@@ -110,8 +114,6 @@ namespace Soomla.Store
     public static class StoreInventory
     {
         static readonly Dictionary<string, int> balances = new Dictionary<string, int>();
-
-        internal static void Reset() { balances.Clear(); }
 
         public static int GetItemBalance(string itemId)
         {

@@ -61,7 +61,6 @@ namespace UnityEngine
             SmartLocalization.LanguageManager.Reset();
             GooglePlayGames.PlayGamesPlatform.Reset();
             Soomla.Store.StoreEvents.Reset();
-            Soomla.Store.StoreInventory.Reset();
         }
 
         /// <summary>Objects created inside this scope are prefabs: outside the scene until instantiated.</summary>
