@@ -33,6 +33,11 @@ namespace UnityEngine
         static int pendingLevel = -1, suspendAwake;
         static GameObject pressTarget;
         static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
+        /// <summary>Counts changes to what is in the scene and active, so that lookups can be cached.</summary>
+        internal static int version, stamps;
+        static int activeVersion = -1;
+        static List<GameObject> active;
+        static readonly Dictionary<Type, KeyValuePair<int, Array>> found = new Dictionary<Type, KeyValuePair<int, Array>>();
 
         internal static int NextId() { return ++nextId; }
         internal static double Now { get { return FrameCount * (double)FrameTime; } }
@@ -53,7 +58,6 @@ namespace UnityEngine
             QuitRequested = false;
             Events.Clear();
             Errors.Clear();
-            Debug.Messages.Clear();
             Input.Clear();
             Application.persistentDataPath = dataPath;
             PlayerPrefs.Load();
@@ -75,18 +79,12 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { if (!go.isAsset) { sceneObjects.Add(go); version++; } }
 
-        /// <summary>Counts changes to what is in the scene and active, so that lookups can be cached.</summary>
-        internal static int version, stamps;
-        static int activeVersion = -1;
-        static List<GameObject> active;
-        static readonly Dictionary<Type, KeyValuePair<int, Array>> found = new Dictionary<Type, KeyValuePair<int, Array>>();
-
         /// <summary>Scene roots in creation order, then depth first; inactive branches skipped.</summary>
         internal static List<GameObject> ActiveObjects()
         {
             if (activeVersion != version)
             {
-                active = sceneObjects.Where(go => go.transform.parent == null && !go.destroyed).ToList().SelectMany(go => go.ActiveTree()).ToList();
+                active = Roots().SelectMany(go => go.ActiveTree()).ToList();
                 activeVersion = version;
             }
             return active;
@@ -101,7 +99,8 @@ namespace UnityEngine
             return (T[])entry.Value;
         }
 
-        public static IEnumerable<GameObject> Roots()
+        /// <summary>Scene objects without a parent, in creation order.</summary>
+        public static List<GameObject> Roots()
         {
             return sceneObjects.Where(go => go.transform.parent == null && !go.destroyed).ToList();
         }

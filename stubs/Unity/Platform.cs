@@ -84,12 +84,11 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Messages and warnings are dropped; errors are printed and kept.</summary>
     public static class Debug
     {
-        public static readonly List<string> Messages = new List<string>();
-
-        public static void Log(object message) { Messages.Add(Convert.ToString(message)); }
-        public static void LogWarning(object message) { Messages.Add("Warning: " + message); }
+        public static void Log(object message) { }
+        public static void LogWarning(object message) { }
         /// <summary>Each distinct error is printed once; all are kept in Engine.Errors.</summary>
         public static void LogError(object message)
         {
