@@ -373,8 +373,7 @@ UIController +AudioSource +uGUI_SidebarTools +uGUI_ToolEditor {1}
             manager.obj_Block = block;
             Add("obj_LevelManager", manager.gameObject);
 
-            Add("obj_GlobalController", new GameObject("GlobalController", typeof(MyGlobals), typeof(UnityAdController),
-                typeof(Soomla.Store.Iridescence.InitStore)));
+            Add("obj_GlobalController", Layout.Build("GlobalController +MyGlobals +UnityAdController +InitStore")[0]);
             Add("obj_LanguageEntry", Layout.Build("LanguageEntry :Button")[0]);
             Add("uGUI_SelectLevel.obj_LevelEntry", Layout.Build("LevelEntry :Button")[0]);
             Add("obj_LevelEntry_MyLevels", Layout.Build("LevelEntry\n  tx_Name\n  b_Play \"Play\"")[0]);
