@@ -298,7 +298,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || (t.Assembly != engine && !f.IsPublic)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || (t.Assembly != engine && !f.IsPublic)) continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
         }
