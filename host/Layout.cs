@@ -121,7 +121,7 @@ static class Layout
                 GameObject found = prefabs.ContainsKey(key) ? prefabs[key] : prefabs.ContainsKey(name) ? prefabs[name]
                     : (own == null ? null : Tree(own).FirstOrDefault(go => go.name == name))
                       ?? Engine.Roots().SelectMany(r => Outside(r, others)).FirstOrDefault(go => go.name == name)
-                      ?? Engine.Roots().SelectMany(Tree).FirstOrDefault(go => go.name == name);
+                      ?? Find(name);
                 if (found == null) continue;
                 f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)found : found.GetComponent(f.FieldType));
             }

@@ -338,8 +338,11 @@ UIController +AudioSource +uGUI_SidebarTools +uGUI_ToolEditor {1}
             ortho.transform.eulerAngles = new Vector3(90, 0, 0);
             ortho.orthographic = true;
             ortho.orthographicSize = 8;
-            foreach (string objective in new[] { "img_Objective1", "img_Objective2", "img_Objective3" })
-                if (Layout.Find(objective) != null) Layout.Find(objective).GetComponent<Image>().color = new Color(1, 1, 1, 0.3f);
+            foreach (string name in new[] { "img_Objective1", "img_Objective2", "img_Objective3" })
+            {
+                GameObject objective = Layout.Find(name);
+                if (objective != null) objective.GetComponent<Image>().color = new Color(1, 1, 1, 0.3f);
+            }
         }
         Layout.Wire(prefabs, aliases, panels);
     }

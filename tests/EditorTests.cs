@@ -35,7 +35,7 @@ public class EditorTests
             game.SaveLevel("Levels", "first.xml", "First", "notset", 5, "1 0 -2 0 2");
             game.SaveLevel("Levels", "second.xml", "Second", "42", 5);
             string list = game.Do("click b_LevelEditor", "click b_LoadExisting", "click b_ReloadLevels");
-            string[] names = Regex.Matches(list, "tx_Name: (.*)").Select(m => m.Groups[1].Value.Trim()).ToArray();
+            string[] names = Play.Names(list);
             Assert.Equal(new[] { "First", "Second (ID: 42)" }, names.OrderBy(n => n));
             string ask = game.Do("click b_Delete#" + (System.Array.IndexOf(names, "Second (ID: 42)") + 1));
             Assert.Contains("tx_MessageBox_Delete: Delete this level?\n    'Second'", ask);
@@ -43,8 +43,8 @@ public class EditorTests
             game.Do("click b_MessageBox_Delete_Yes");
             Assert.False(File.Exists(Path.Combine(game.Data, "Levels", "second.xml")));
             game.SaveLevel("Levels", "third.xml", "Third", "notset", 7);
-            Assert.Equal(new[] { "First", "Third" }, Regex.Matches(game.Do("click b_ReloadLevels"), "tx_Name: (.*)").Select(m => m.Groups[1].Value.Trim()).OrderBy(n => n));
-            string first = game.Do("click b_Load#" + (System.Array.IndexOf(Regex.Matches(game.Do(), "tx_Name: (.*)").Select(m => m.Groups[1].Value.Trim()).ToArray(), "First") + 1));
+            Assert.Equal(new[] { "First", "Third" }, Play.Names(game.Do("click b_ReloadLevels")).OrderBy(n => n));
+            string first = game.Do("click b_Load#" + (System.Array.IndexOf(Play.Names(game.Do()), "First") + 1));
             Assert.Contains("== Scene 1: level editor ==", first);
             Assert.Equal("Eb^", Play.Cell(first, 0, -2));
         }

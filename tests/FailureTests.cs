@@ -4,10 +4,9 @@ using Xunit;
 
 public class FailureTests
 {
-    static string[] Steps(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
     /// <summary>01_5 with its reflector one tile too low: the green beam is turned into the block.</summary>
-    static readonly string[] intoTheBlock = Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -2, 1), new[] { "click b_Simulate", "wait 1" });
+    static readonly string[] intoTheBlock = Play.Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -2, 1), new[] { "click b_Simulate", "wait 1" });
     static readonly string[] solved = { "click b_Simulate", "wait 3" };
 
     [Fact]
@@ -22,10 +21,10 @@ public class FailureTests
             Assert.Contains("> Ad shown and watched to the end", rearranged);
             Assert.DoesNotContain("p_LevelFailed", rearranged);
             Assert.Equal("F> B", Play.Cell(rearranged, -1, -2) + " " + Play.Cell(rearranged, 1, -2));
-            string done = game.Do(Steps(new[] { "tap -1 -2", "click b_Move", "tap -1 -1", "click b_Finalize" }, solved));
+            string done = game.Do(Play.Steps(new[] { "tap -1 -2", "click b_Move", "tap -1 -1", "click b_Finalize" }, solved));
             Assert.Contains("Completed!", done);
             Assert.Equal(3, PlayerPrefs.GetInt("o_Points"));
-            string again = game.Do(Steps(new[] { "click b_ReplayWithConfig" }, solved));
+            string again = game.Do(Play.Steps(new[] { "click b_ReplayWithConfig" }, solved));
             Assert.Contains("tx_LevelComplete: Level '1' In 5x5 Completed!", again);
             Assert.Equal(3, PlayerPrefs.GetInt("o_Points"));
         }
@@ -36,7 +35,7 @@ public class FailureTests
     {
         using (var game = new Play("hasPlayed=1"))
         {
-            string reset = game.Do(Steps(intoTheBlock, new[] { "wait 1.1", "click b_Reset_LF" }));
+            string reset = game.Do(Play.Steps(intoTheBlock, new[] { "wait 1.1", "click b_Reset_LF" }));
             Assert.DoesNotContain("p_LevelFailed", reset);
             Assert.Contains("Spent: $0", reset);
             Assert.Equal(". B", Play.Cell(reset, -1, -2) + " " + Play.Cell(reset, 1, -2));
@@ -49,7 +48,7 @@ public class FailureTests
         using (new FullAccess())
         using (var game = new Play("hasPlayed=1", "r_Keys=2"))
         {
-            string failed = game.Do(Steps(intoTheBlock, new[] { "wait 1.1" }));
+            string failed = game.Do(Play.Steps(intoTheBlock, new[] { "wait 1.1" }));
             Assert.Contains("[b_ResetKey_LF] Use Reset Key (2 left)", failed);
             string kept = game.Do("click b_ResetKey_LF");
             Assert.Equal(1, PlayerPrefs.GetInt("r_Keys"));
@@ -62,7 +61,7 @@ public class FailureTests
     [Fact]
     public void WithoutFullAccessAnAdFollowsEveryFifthCompletionOrResetCountedAcrossStarts()
     {
-        string[] solve = Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -1, 3), solved);
+        string[] solve = Play.Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -1, 3), solved);
         using (var game = new Play("hasPlayed=1", "s_AdsLeft=2"))
         {
             Assert.DoesNotContain("> Ad", game.Do(solve));
@@ -73,7 +72,7 @@ public class FailureTests
         }
         using (var game = new Play("hasPlayed=1", "s_AdsLeft=1"))
         {
-            Assert.Contains("> Ad shown and watched to the end", game.Do(Steps(intoTheBlock, new[] { "wait 1.1", "click b_Reset_LF" })));
+            Assert.Contains("> Ad shown and watched to the end", game.Do(Play.Steps(intoTheBlock, new[] { "wait 1.1", "click b_Reset_LF" })));
             Assert.Equal(5, PlayerPrefs.GetInt("s_AdsLeft"));
         }
         using (new FullAccess())

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,10 +11,7 @@ public class OnlineTests
     static readonly string[] split = { "click b_LightSplitter", "click b_LightSplitter2Way", "tap 0 0", "tap 0 0", "click b_Rotate", "click b_Rotate", "click b_Finalize" };
     static readonly string[] test = { "click b_LevelEditor", "click b_LoadExisting", "click b_ReloadLevels", "click b_Load", "click b_Menu", "click b_TestLevel" };
 
-    static string[] Steps(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
     static string Levels(Play game, string file) { return Path.Combine(game.Data, "Levels", file); }
-
-    static string[] Names(string screen) { return Regex.Matches(screen, "tx_Name: (.*)").Select(m => m.Groups[1].Value).ToArray(); }
 
     [Fact]
     public void PublishingUploadsTheLevelAndWritesItsNewIdIntoTheFileUnderTheNewName()
@@ -24,7 +20,7 @@ public class OnlineTests
         using (var game = new Play("hasPlayed=1"))
         {
             game.SaveLevel("Levels", "prism.xml", "Prism", "notset", 5, prism);
-            string panel = game.Do(Steps(test, split, new[] { "click b_Simulate", "wait 3", "click b_Publish_LC", "type fieldName ab" }));
+            string panel = game.Do(Play.Steps(test, split, new[] { "click b_Simulate", "wait 3", "click b_Publish_LC", "type fieldName ab" }));
             Assert.Contains("p_PublishLevel\n  tx_Title: Publish Level\n  tx_Name: Name:\n  fieldName: \"ab\"", panel);
             Assert.Contains("[b_Publish] Publish (disabled)", panel);
             string done = game.Do("type fieldName Prism Split", "click b_Publish");
@@ -44,20 +40,20 @@ public class OnlineTests
         using (var game = new Play("hasPlayed=1"))
         {
             game.SaveLevel("Levels", "cheap.xml", "Cheap", "notset", 5, "1 0 -2 0 0", "2 2 0 270 0");
-            string cheap = game.Do(Steps(test, Play.Place("b_LightReflector", 0, 0), new[] { "click b_Simulate", "wait 3", "click b_Publish_LC" }));
+            string cheap = game.Do(Play.Steps(test, Play.Place("b_LightReflector", 0, 0), new[] { "click b_Simulate", "wait 3", "click b_Publish_LC" }));
             Assert.Contains("tx_Debug: Spend more than $200 on tools before publishing\n  [b_Rearrange] Rearrange\n", cheap);
             Assert.DoesNotContain("[b_Publish]", cheap);
         }
         using (var game = new Play("hasPlayed=1"))
         {
             game.SaveLevel("Levels", "prism.xml", "Prism", "notset", 5, prism);
-            string unlit = game.Do(Steps(test, split, Play.Place("b_LightReflector", -2, 2), new[] { "click b_Simulate", "wait 3", "click b_Publish_LC" }));
+            string unlit = game.Do(Play.Steps(test, split, Play.Place("b_LightReflector", -2, 2), new[] { "click b_Simulate", "wait 3", "click b_Publish_LC" }));
             Assert.Contains("tx_Debug: Every reflector, mixer and splitter must be lit before publishing\n  [b_Rearrange] Rearrange\n", unlit);
         }
         using (var game = new Play("hasPlayed=1"))
         {
             game.SaveLevel("Levels", "prism.xml", "Prism", "7", 5, prism);
-            string published = game.Do(Steps(test, split, new[] { "click b_Simulate", "wait 3", "click b_Publish_LC" }));
+            string published = game.Do(Play.Steps(test, split, new[] { "click b_Simulate", "wait 3", "click b_Publish_LC" }));
             Assert.Contains("tx_Debug: This level has already been published\n  [b_Publish] Publish (disabled)\n", published);
         }
     }
@@ -65,7 +61,7 @@ public class OnlineTests
     [Fact]
     public void PublishingShowsAnOutdatedVersionALevelThatExistsAndAFailedConnection()
     {
-        string[] publish = Steps(test, split, new[] { "click b_Simulate", "wait 3", "click b_Publish_LC", "click b_Publish" });
+        string[] publish = Play.Steps(test, split, new[] { "click b_Simulate", "wait 3", "click b_Publish_LC", "click b_Publish" });
         using (new Server(version: 4))
         using (var game = new Play("hasPlayed=1"))
         {
@@ -98,15 +94,15 @@ public class OnlineTests
             server.Post("Func=RateLevel", "ID=3", "Rate=5");
             server.Post("Func=GetLevelData", "ID=5");
             string first = game.Do("click b_LevelBrowser", "wait 0.1");
-            Assert.Equal(Enumerable.Range(1, 10).Select(i => "Level " + i.ToString("00")), Names(first));
+            Assert.Equal(Enumerable.Range(1, 10).Select(i => "Level " + i.ToString("00")), Play.Names(first));
             Assert.Contains("[b_Prev] Previous (disabled)\n      tx_PageCount: 1\n      [b_Next] Next\n", first);
             string second = game.Do("click b_Next", "wait 0.1");
-            Assert.Equal(new[] { "Level 11", "Level 12" }, Names(second));
+            Assert.Equal(new[] { "Level 11", "Level 12" }, Play.Names(second));
             Assert.Contains("[b_Prev] Previous\n      tx_PageCount: 2\n      [b_Next] Next (disabled)\n", second);
-            Assert.Equal("Level 12", Names(game.Do("click b_Newest"))[0]);
-            Assert.Equal("Level 03", Names(game.Do("click b_TopRated"))[0]);
-            Assert.Equal("Level 05", Names(game.Do("click b_MostPlayed"))[0]);
-            Assert.Equal(new[] { "Level 11" }, Names(game.Do("click b_Search", "type fieldSearch 11", "click b_Search")));
+            Assert.Equal("Level 12", Play.Names(game.Do("click b_Newest"))[0]);
+            Assert.Equal("Level 03", Play.Names(game.Do("click b_TopRated"))[0]);
+            Assert.Equal("Level 05", Play.Names(game.Do("click b_MostPlayed"))[0]);
+            Assert.Equal(new[] { "Level 11" }, Play.Names(game.Do("click b_Search", "type fieldSearch 11", "click b_Search")));
             string details = game.Do("click b_View");
             Assert.Contains("p_LevelViewer\n    [b_CloseLV] X\n    tx_LevelName: Level 11\n    tx_LevelDesc: About Level 11\n    tx_LevelPlays: Plays: 0\n"
                 + "    tx_LevelRating: Rating: 0 (0 votes)\n    tx_LevelSize: Size: 5x5\n    tx_LevelBudget: Objective: Spend at most $300\n"
@@ -144,10 +140,10 @@ public class OnlineTests
             game.SaveLevel("Downloaded", "a.xml", "A", "21", 5, prism);
             game.SaveLevel("Downloaded", "b.xml", "B", "22", 5, prism);
             string list = game.Do("click b_SelectLevel", "click b_Downloaded");
-            Assert.Equal(new[] { "A (ID: 21)", "B (ID: 22)" }, Names(list).OrderBy(n => n));
-            int a = System.Array.IndexOf(Names(list), "A (ID: 21)") + 1;
+            Assert.Equal(new[] { "A (ID: 21)", "B (ID: 22)" }, Play.Names(list).OrderBy(n => n));
+            int a = System.Array.IndexOf(Play.Names(list), "A (ID: 21)") + 1;
             Assert.Contains("tx_Name: A (ID: 21)\n        [b_Play] Play (tint (1.00, 1.00, 0.00))\n", list);
-            Assert.Equal(new[] { "B (ID: 22)" }, Names(game.Do("click b_Delete#" + a)));
+            Assert.Equal(new[] { "B (ID: 22)" }, Play.Names(game.Do("click b_Delete#" + a)));
             Assert.False(File.Exists(Path.Combine(game.Data, "Downloaded", "a.xml")));
             string playing = game.Do("click b_Play", "click b_Simulate", "wait 1");
             Assert.Equal("Ey^", Play.Cell(playing, 0, -2));
@@ -162,7 +158,7 @@ public class OnlineTests
         using (var game = new Play("hasPlayed=1"))
         {
             game.SaveLevel("Downloaded", "prism.xml", "Prism", server.Upload("Prism", Play.LevelXml("Prism", "notset", 5, prism)), 5, prism);
-            string rate = game.Do(Steps(new[] { "click b_SelectLevel", "click b_Downloaded", "click b_Play" }, split, new[] { "click b_Simulate", "wait 3", "click b_Rate", "click b_4Star" }));
+            string rate = game.Do(Play.Steps(new[] { "click b_SelectLevel", "click b_Downloaded", "click b_Play" }, split, new[] { "click b_Simulate", "wait 3", "click b_Rate", "click b_4Star" }));
             Assert.Contains("tx_LevelComplete: Level 'Prism' Completed!", rate);
             Assert.Contains("[b_3Star] 3\n  [b_4Star] 4\n  [b_5Star] 5 (tint (1.00, 1.00, 1.00, 0.50))", rate);
             Assert.Contains("tx_Rating: Rated!", game.Do("click b_Submit"));
@@ -173,7 +169,7 @@ public class OnlineTests
         using (var game = new Play("hasPlayed=1"))
         {
             game.SaveLevel("Downloaded", "prism.xml", "Prism", "1", 5, prism);
-            string failed = game.Do(Steps(new[] { "click b_SelectLevel", "click b_Downloaded", "click b_Play" }, split,
+            string failed = game.Do(Play.Steps(new[] { "click b_SelectLevel", "click b_Downloaded", "click b_Play" }, split,
                 new[] { "click b_Simulate", "wait 3", "click b_Rate", "click b_5Star", "click b_Submit" }));
             Assert.Contains("tx_Rating: Connection failed", failed);
         }

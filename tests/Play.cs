@@ -62,6 +62,15 @@ public sealed class Play : IDisposable
 
     public void Dispose() { Directory.Delete(Data, true); }
 
+    /// <summary>The command lists one after another.</summary>
+    public static string[] Steps(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
+
+    /// <summary>The names shown in a list's entries, in screen order.</summary>
+    public static string[] Names(string screen)
+    {
+        return System.Text.RegularExpressions.Regex.Matches(screen, "tx_Name: (.*)").Select(m => m.Groups[1].Value.Trim()).ToArray();
+    }
+
     /// <summary>Opens an official level from Select Level: group "5" and number 2 open 02_5.</summary>
     public static string[] Open(string group, int number)
     {

@@ -4,7 +4,6 @@ using Xunit;
 
 public class PlayerTests
 {
-    static string[] Steps(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
     [Fact]
     public void SelectLevelGroupsNumbersAndTintsOfficialLevelsCreditsLifetimePointsOnceAndOpensOne()
@@ -28,7 +27,7 @@ public class PlayerTests
     {
         using (var game = new Play("hasPlayed=1"))
         {
-            string board = game.Do(Steps(Play.Open("7", 1), Play.Place("b_LightReflector", 3, 3), new[] { "click b_LightMixer" },
+            string board = game.Do(Play.Steps(Play.Open("7", 1), Play.Place("b_LightReflector", 3, 3), new[] { "click b_LightMixer" },
                 Play.Place("b_LightMixer2Way", 2, 3), Play.Place("b_LightMixer3Way", 1, 3), new[] { "click b_LightSplitter" },
                 Play.Place("b_LightSplitter2Way", 0, 3), Play.Place("b_LightSplitter3Way", -1, 3)));
             Assert.Contains("Spent: $1050  -  Goal: $100", board);
@@ -47,7 +46,7 @@ public class PlayerTests
     {
         using (var game = new Play("hasPlayed=1"))
         {
-            string done = game.Do(Steps(Play.Open("25", 5), new[] { "click b_LightMixer", "click b_LightSplitter" },
+            string done = game.Do(Play.Steps(Play.Open("25", 5), new[] { "click b_LightMixer", "click b_LightSplitter" },
                 Play.Place("b_LightSplitter3Way", 5, 1, 2), Play.Place("b_LightMixer3Way", -5, 8, 1), Play.Place("b_LightMixer2Way", -1, -4),
                 Play.Place("b_LightReflector", -11, -4), Play.Place("b_LightSplitter2Way", -1, -10), Play.Place("b_LightReflector", -5, -10, 2),
                 new[] { "click b_Simulate", "wait 8" }));
@@ -64,8 +63,8 @@ public class PlayerTests
     {
         using (var game = new Play("hasPlayed=1"))
         {
-            string[] solve = Steps(Play.Place("b_LightReflector", -1, -1, 3), new[] { "click b_Simulate", "wait 3" });
-            string done = game.Do(Steps(Play.Open("5", 1), solve));
+            string[] solve = Play.Steps(Play.Place("b_LightReflector", -1, -1, 3), new[] { "click b_Simulate", "wait 3" });
+            string done = game.Do(Play.Steps(Play.Open("5", 1), solve));
             Assert.Contains("p_LevelComplete\n  tx_LevelComplete: Level '1' In 5x5 Completed!\n  img_Objective1\n    tx_Objective1: Complete the level.\n"
                 + "  img_Objective2\n    tx_Objective2: Spend at most $75\n  img_Objective3\n    tx_Objective3: Spend at most $50\n", done);
             Assert.Equal(3, PlayerPrefs.GetInt("o_Level01_5"));
@@ -82,7 +81,7 @@ public class PlayerTests
     {
         using (var game = new Play("hasPlayed=1"))
         {
-            string done = game.Do(Steps(Play.Open("5", 2), new[] { "click b_LightMixer" }, Play.Place("b_LightMixer2Way", 0, 2, 2),
+            string done = game.Do(Play.Steps(Play.Open("5", 2), new[] { "click b_LightMixer" }, Play.Place("b_LightMixer2Way", 0, 2, 2),
                 Play.Place("b_LightReflector", -2, -2), new[] { "click b_Simulate", "wait 3" }));
             Assert.Contains("Spent: $175  -  Goal: $125", done);
             Assert.Contains("img_Objective2\n    tx_Objective2: Spend at most $188\n  img_Objective3 (tint (1.00, 1.00, 1.00, 0.30))", done);
@@ -96,12 +95,12 @@ public class PlayerTests
     {
         using (var game = new Play("hasPlayed=1"))
         {
-            string block = game.Do(Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -2, 1), new[] { "click b_Simulate", "wait 1" }));
+            string block = game.Do(Play.Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -2, 1), new[] { "click b_Simulate", "wait 1" }));
             Assert.Equal("*", Play.Cell(block, 1, -2));
             Assert.Contains("p_LevelFailed", game.Do("wait 1.1"));
-            string receiver = game.Do(Steps(new[] { "click b_MainMenu_LF" }, Play.Open("5", 5), new[] { "click b_Simulate", "wait 1" }));
+            string receiver = game.Do(Play.Steps(new[] { "click b_MainMenu_LF" }, Play.Open("5", 5), new[] { "click b_Simulate", "wait 1" }));
             Assert.Equal("*", Play.Cell(receiver, -2, 0));
-            string meeting = game.Do(Steps(new[] { "wait 2", "click b_MainMenu_LF" }, Play.Open("5", 2), new[] { "click b_Simulate", "wait 4" }));
+            string meeting = game.Do(Play.Steps(new[] { "wait 2", "click b_MainMenu_LF" }, Play.Open("5", 2), new[] { "click b_Simulate", "wait 4" }));
             Assert.Equal("r * b", string.Join(" ", new[] { -1, 0, 1 }.Select(x => Play.Cell(meeting, x, 2))));
         }
     }
@@ -111,7 +110,7 @@ public class PlayerTests
     {
         using (var game = new Play("hasPlayed=1"))
         {
-            string running = game.Do(Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -1), new[] { "click b_Simulate", "wait 4" }));
+            string running = game.Do(Play.Steps(Play.Open("5", 1), Play.Place("b_LightReflector", -1, -1), new[] { "click b_Simulate", "wait 4" }));
             Assert.Equal("g g", Play.Cell(running, -1, 0) + " " + Play.Cell(running, -2, -1));
             Assert.Contains("[b_Abort] Abort", running);
             Assert.DoesNotContain("p_SidebarTools", running);
