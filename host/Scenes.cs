@@ -35,7 +35,7 @@ UIController +uGUI_MainMenu +uGUI_Settings +ThemeController +uGUI_SelectLevel +u
       b_SelectLevel
       b_LevelBrowser
       b_LevelEditor
-      -b_Store
+      -b_Store ""Player Store""
       b_Help
       b_Settings
       -b_RateGame tx_RateGame

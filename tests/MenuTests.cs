@@ -141,7 +141,7 @@ public class MenuTests
         {
             string pro = game.Do();
             Assert.DoesNotContain("b_OpenStore", pro);
-            Assert.Contains("[b_Store]", pro);
+            Assert.Contains("[b_Store] Player Store", pro);
             StoreEvents.MarketRefund(new LifetimeVG("Full Access", "", "full_access", new PurchaseWithMarket("full_access", 0.99)));
             Assert.Equal(0, StoreInventory.GetItemBalance("full_access"));
             game.Restart();
