@@ -235,13 +235,13 @@ public class LevelManager : MonoBehaviour {
 		string xmlLocation = Application.persistentDataPath + @"/Levels/" + level.ToLower();
 		XmlDocument xmlFile = new XmlDocument();
 
-        System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(xmlLocation);
-        // The checksum is only logged here and takes no part in loading.
-        string checksum = Gamefile.GenerateHashCode(doc);
-		Debug.Log(checksum);
-
 		//  If it exists, we'll just open it up.
 		if(File.Exists(xmlLocation)){
+            System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(xmlLocation);
+            // The checksum is only logged here and takes no part in loading.
+            string checksum = Gamefile.GenerateHashCode(doc);
+			Debug.Log(checksum);
+
 			xmlFile.Load(xmlLocation);
 			XmlNodeList levelDataNodes = xmlFile.GetElementsByTagName("LevelData");
 			

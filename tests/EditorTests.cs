@@ -48,6 +48,11 @@ public class EditorTests
             Assert.Contains("== Scene 1: level editor ==", first);
             Assert.Equal("Eb^", Play.Cell(first, 0, -2));
         }
+        using (var game = new Play("hasPlayed=1"))
+        {
+            game.SaveLevel("Levels", "Copied.xml", "Copied", "notset", 5);
+            Assert.Contains("== Scene 1: level editor ==", game.Do("click b_LevelEditor", "click b_LoadExisting", "click b_ReloadLevels", "click b_Load"));
+        }
     }
 
     [Fact]
