@@ -226,9 +226,11 @@ public class LevelChecker : MonoBehaviour {
 		});
 
 		b_ResetKey_LF.onClick.AddListener (() => {
-			// Spends a key before resetting; the button is disabled at zero only in Start, not
-			// after this click.
+			// Spends a key before resetting; the button is disabled once none is left.
 			Gamefile.AddResetKeys (-1);
+			if (PlayerPrefs.GetInt("r_Keys", 0) <= 0) {
+				b_ResetKey_LF.interactable = false;
+			}
 			updated_RKeyCount = PlayerPrefs.GetInt("r_Keys", 0).ToString();
 			tx_UseResetKey.text = langManager.GetTextValue("String.ResetKey_1") + " Reset Key (" + updated_RKeyCount + " " + langManager.GetTextValue("String.ResetKey_2") + ")";
 			var toolGOs = GameObject.FindGameObjectsWithTag("Tool");

@@ -55,6 +55,7 @@ public class FailureTests
             Assert.DoesNotContain("p_LevelFailed", kept);
             Assert.Equal("F>", Play.Cell(kept, -1, -2));
             Assert.Contains("[b_ResetKey_LF] Use Reset Key (1 left)", game.Do("click b_Simulate", "wait 2.1"));
+            Assert.Contains("[b_ResetKey_LF] Use Reset Key (0 left) (disabled)", game.Do("click b_ResetKey_LF", "click b_Simulate", "wait 2.1"));
         }
     }
 
