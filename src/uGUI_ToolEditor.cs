@@ -156,12 +156,12 @@ public class uGUI_ToolEditor : MonoBehaviour {
 			V2_ToolController c_EditableObject = editableObject.GetComponent<V2_ToolController>();
 			if (b_Color) {
 				p_ColorPicker.SetActive(false);									//Hides the color picker on the editor
-			}
-			// Blocks (toolID 6) have no colour, so the colour button is hidden for them.
-			if (c_EditableObject.toolID == 6) {
-				b_Color.gameObject.SetActive(false);
-			} else {
-				b_Color.gameObject.SetActive(true);
+				// Blocks (toolID 6) have no colour, so the colour button is hidden for them.
+				if (c_EditableObject.toolID == 6) {
+					b_Color.gameObject.SetActive(false);
+				} else {
+					b_Color.gameObject.SetActive(true);
+				}
 			}
 			// Inverse of the Finalize mapping; an unknown colorID leaves the toggles unchanged.
 			switch (c_EditableObject.colorID) {								//Set the toggles to match the tool's color
