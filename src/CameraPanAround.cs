@@ -98,6 +98,10 @@ public class CameraPanAround : MonoBehaviour {
 						
 						currTouchDist = Vector2.Distance(currTouch1, currTouch2);
 						lastTouchDist = Vector2.Distance(lastTouch1, lastTouch2);
+					} else
+					{
+						// Fingers that did not move this frame do not zoom.
+						lastTouchDist = currTouchDist;
 					}
 
 

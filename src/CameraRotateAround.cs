@@ -73,13 +73,14 @@ public class CameraRotateAround : MonoBehaviour {
 
                     currTouchDist = (currTouch1 - currTouch2).magnitude;
                     lastTouchDist = (lastTouch1 - lastTouch2).magnitude;
+                } else {
+                    lastTouchDist = currTouchDist;
                 }
             } else {
                 isZooming = false;
             }
 
-            // The distances keep their last values when neither touch moved this frame, so a held
-            // pinch keeps zooming at the previous rate.
+            // When neither touch moved this frame, the two distances are equal and nothing moves.
             if (isZooming) {
                 // A positive value means the fingers moved closer (zoom out), a negative value
                 // means they spread (zoom in). For example, last 200 and current 240 give -40, so

@@ -116,6 +116,14 @@ public class EditorTests
         }
     }
 
+    /// <summary>Two fingers resting on the screen for a frame; returns the screen after it.</summary>
+    static string Hold(Play game)
+    {
+        Input.Feed(new Touch { phase = TouchPhase.Stationary }, new Touch { fingerId = 1, phase = TouchPhase.Stationary });
+        Engine.RunFrame();
+        return game.Do();
+    }
+
     [Fact]
     public void TheCameraButtonSwitchesViewsThatADragTurnsOrPansAndAPinchZooms()
     {
@@ -124,9 +132,11 @@ public class EditorTests
             Assert.Contains("Camera PerspCamera: background (0.19, 0.30, 0.47), perspective, at (0.0, 12.0, -10.0), turned 0 degrees", game.Do(Create("View", 5)));
             Assert.Contains("turned 20 degrees", game.Do("drag 10 0"));
             Assert.Contains("at (3.0, 10.5, -8.2), turned 340 degrees", game.Do("drag -10 0", "pinch 20"));
+            Assert.Contains("at (3.0, 10.5, -8.2), turned 340 degrees", Hold(game));
             Assert.Contains("Camera OrthoCamera: background (0.19, 0.30, 0.47), orthographic, size 8.0, over (0.0, 0.0)", game.Do("click b_Camera"));
             Assert.Contains("orthographic, size 8.0, over (-1.0, 0.0)", game.Do("drag 10 0"));
             Assert.Contains("orthographic, size 6.0, over (0.0, 0.0)", game.Do("pinch 20"));
+            Assert.Contains("orthographic, size 6.0, over (0.0, 0.0)", Hold(game));
             Assert.DoesNotContain("PerspCamera", game.Do());
         }
     }
