@@ -12,8 +12,7 @@ public class uGUI_RateLevel : MonoBehaviour {
 	public GameObject p_RateLevel, p_Rating, img_Yielding;
 	private string urlRate = "http://levels.example/Iridescence/IridescenceDB.php?Func=RateLevel";
 	/// <summary>
-	/// Stays 0 until a star is pressed, and Submit does not check it, so a submit with no star
-	/// pressed sends 0.
+	/// Stays 0 until a star is pressed; Submit sends nothing while it is 0.
 	/// </summary>
 	private int rating;
 	private LevelManager myLevel;
@@ -35,12 +34,13 @@ public class uGUI_RateLevel : MonoBehaviour {
 		tx_Cancel.text = langManager.GetTextValue("Button.Cancel");
 		tx_GoToMenu.text = langManager.GetTextValue("Button.GoToMenu");
 		
-		// While a submit is pending, Cancel hides only the progress panel and stops the request
-		// coroutine.
+		// While a submit is pending, Cancel hides only the progress panel, stops the request
+		// coroutine and lets Submit be pressed again.
 		b_Cancel.onClick.AddListener(() => {
 			if (p_Rating.activeInHierarchy){
 				p_Rating.SetActive(false);
 				StopAllCoroutines();
+				b_Submit.interactable = true;
 			} else {
 				p_RateLevel.SetActive(false);
 			}
@@ -102,9 +102,10 @@ public class uGUI_RateLevel : MonoBehaviour {
 	}
 		
 	/// <summary>
-	/// Sends whatever rating is held when Submit is pressed, together with the current level's ID.
+	/// Sends the rating held when Submit is pressed, together with the current level's ID.
 	/// </summary>
 	void Rate () {
+		if (rating == 0) return;
 		StartCoroutine(RateLevel(myLevel.levelID, rating));
 	}
 	
@@ -123,11 +124,12 @@ public class uGUI_RateLevel : MonoBehaviour {
 		
 		yield return postRequest;
         
-        // The Submit button stays disabled after a connection error, so the player cannot retry
-        // from this panel.
+        // After a connection error Submit is enabled again, so the player can retry.
         if (postRequest.error != null){
 			print(postRequest.error);
 			tx_Rating.text = langManager.GetTextValue("ERROR.ConnectionFailed");
+			img_Yielding.animation.Stop();
+			b_Submit.interactable = true;
 		} else {
 			// Any reply without a transport error is treated as success; the reply text is only
 			// printed.
