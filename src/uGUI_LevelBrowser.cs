@@ -196,6 +196,7 @@ public class uGUI_LevelBrowser : MonoBehaviour {
         // Add listener for the yielding panel's close button.
         b_Yielding.onClick.AddListener(() =>
         {
+            isYielding = false;
             p_Yielding.SetActive(false);
         });
     }
@@ -373,6 +374,7 @@ public class uGUI_LevelBrowser : MonoBehaviour {
         StopAllCoroutines();
         isYielding = false;
         p_Yielding.SetActive(false);
+        img_Yielding.gameObject.SetActive(true);
     }
 
     //RETURN LEVEL NAMES
@@ -395,7 +397,7 @@ public class uGUI_LevelBrowser : MonoBehaviour {
         isYielding = true;
 
         // On error the yielding panel stays open and isYielding stays true until CancelRequest
-        // runs; the close button only hides the panel.
+        // runs or the close button hides the panel.
         yield return postRequest;
         if (postRequest.error != null)
         {
