@@ -108,6 +108,10 @@ public class TutorialController : MonoBehaviour {
     
         void Update()
         {
+            // Start may have destroyed this component; Destroy only takes effect after this frame.
+            if (tx_Dialogue == null)
+                return;
+
             // Show Tap to Continue when text is Shown
             if (tx_Dialogue.text == realDialogue)
                 img_Continue.gameObject.SetActive(true);

@@ -137,6 +137,9 @@ public class uGUI_MainMenu : MonoBehaviour {
 			// Set the int
 			PlayerPrefs.SetInt("hasRated", 1);
 			
+			// Hide message
+			obj_MessageBox_Rate.SetActive(false);
+
 			// Show Google Play
 			Application.OpenURL("market://details?id=com.JaltelioInteractive.Iridescence");
 		});

@@ -105,6 +105,7 @@ public class uGUI_Settings : MonoBehaviour {
         // since the listener is added later in this method.
         sl_UIScale.value = PlayerPrefs.GetFloat("uiScale", startScale);
         canvasScaler.scaleFactor = PlayerPrefs.GetFloat("uiScale", startScale);
+        tx_NumScale.text = sl_UIScale.value.ToString("F2");
         tx_LanguageEntry.text = langManager.CurrentlyLoadedCulture.nativeName;
         b_Close.onClick.AddListener(() =>
         {
