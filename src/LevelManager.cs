@@ -296,7 +296,7 @@ public class LevelManager : MonoBehaviour {
         {
             mainSource = 0;
             // Resources paths take no extension and are not lowercased, unlike the file sources.
-            TextAsset inXml = (TextAsset)Resources.Load<TextAsset>("Levels/" + level);
+            TextAsset inXml = Resources.Load<TextAsset>("Levels/" + level);
             xmlFile.LoadXml(inXml.text);
         }
 
@@ -480,7 +480,7 @@ public class LevelManager : MonoBehaviour {
 
         if (source == 0)
         {
-            TextAsset inXml = (TextAsset)Resources.Load<TextAsset>("Levels/" + level);
+            TextAsset inXml = Resources.Load<TextAsset>("Levels/" + level);
             xmlFile.LoadXml(inXml.text);
         }
 

@@ -32,7 +32,7 @@ public class V2_ToolSpitter3Way : MonoBehaviour {
     void SendLight()
     {
         // Get the ColorID that was sent to the Tool
-        int colorID = (int)c_ToolControl.colorID_F.ColorToID();
+        int colorID = c_ToolControl.colorID_F.ColorToID();
 
         // Set the Particle Colors Accordingly
         switch (colorID)
@@ -90,17 +90,17 @@ public class V2_ToolSpitter3Way : MonoBehaviour {
             }
 
             // Left Channel
-            myColorizer[0].colorID = (int)myParSystem[0].startColor.ColorToID();
+            myColorizer[0].colorID = myParSystem[0].startColor.ColorToID();
             myColorizer[0].directID = "R";
             myColorizer[0].isColoring = true;
 
             // Right Channel
-            myColorizer[1].colorID = (int)myParSystem[2].startColor.ColorToID();
+            myColorizer[1].colorID = myParSystem[2].startColor.ColorToID();
             myColorizer[1].directID = "L";
             myColorizer[1].isColoring = true;
 
             // Bottom Channel
-            myColorizer[2].colorID = (int)myParSystem[4].startColor.ColorToID();
+            myColorizer[2].colorID = myParSystem[4].startColor.ColorToID();
             myColorizer[2].directID = "B";
             myColorizer[2].isColoring = true;
 

@@ -32,7 +32,7 @@ public class V2_ToolSplitter : MonoBehaviour {
     void SendLight()
     {
         // Get the ColorID that was sent to the Tool
-        int colorID = (int)c_ToolControl.colorID_F.ColorToID();
+        int colorID = c_ToolControl.colorID_F.ColorToID();
 
         // Set the Particle Colors Accordingly
         switch (colorID)
@@ -93,12 +93,12 @@ public class V2_ToolSplitter : MonoBehaviour {
         }
 
         // Left
-        myColorizer[0].colorID = (int)myParSystem[0].startColor.ColorToID();
+        myColorizer[0].colorID = myParSystem[0].startColor.ColorToID();
         myColorizer[0].directID = "R";
         myColorizer[0].isColoring = true;
 
         // Right
-        myColorizer[1].colorID = (int)myParSystem[2].startColor.ColorToID();
+        myColorizer[1].colorID = myParSystem[2].startColor.ColorToID();
         myColorizer[1].directID = "L";
         myColorizer[1].isColoring = true;
 

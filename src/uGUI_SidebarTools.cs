@@ -83,15 +83,15 @@ public class uGUI_SidebarTools : MonoBehaviour {
 		// Only one of the two label sets is filled, because each scene's canvas holds only its own
 		// buttons.
 		if (Application.loadedLevel == 1) {														//Initialize button names in the editor
-			tx_TestLevel.GetComponent<Text>().text = langManager.GetTextValue("Button.TestLevel");
-			tx_QuickSave.GetComponent<Text>().text = langManager.GetTextValue("Button.QuickSave");
-			tx_SaveQuit.GetComponent<Text>().text = langManager.GetTextValue("Button.SaveQuit");
+			tx_TestLevel.text = langManager.GetTextValue("Button.TestLevel");
+			tx_QuickSave.text = langManager.GetTextValue("Button.QuickSave");
+			tx_SaveQuit.text = langManager.GetTextValue("Button.SaveQuit");
 		} else {																				//...and test mode
-			tx_GoToMenu.GetComponent<Text>().text = langManager.GetTextValue("Button.GoToMenu");
-			tx_GoToEditor.GetComponent<Text>().text = langManager.GetTextValue("Button.GoToEditor");
-			tx_ResetLevel.GetComponent<Text>().text = langManager.GetTextValue("Button.Reset");
+			tx_GoToMenu.text = langManager.GetTextValue("Button.GoToMenu");
+			tx_GoToEditor.text = langManager.GetTextValue("Button.GoToEditor");
+			tx_ResetLevel.text = langManager.GetTextValue("Button.Reset");
 		}
-		tx_Return.GetComponent<Text>().text = langManager.GetTextValue("Button.Return");
+		tx_Return.text = langManager.GetTextValue("Button.Return");
 		
 		/*
 		 * THE FOLLOWING BUTTON LISTENERS GUIDE THE BASIC PLACEMENT MECHANIC, WHERE THEY
