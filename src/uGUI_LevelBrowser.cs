@@ -355,7 +355,7 @@ public class uGUI_LevelBrowser : MonoBehaviour {
         Int32 versionCache = System.Convert.ToInt32(results[8]);
         // Levels from version 3 or lower can be played or downloaded; newer ones only show the
         // version warning.
-        if (versionCache <= 3)
+        if (versionCache <= Gamefile.gameVersion)
         {
             b_Play.gameObject.SetActive(true);
             b_Download.gameObject.SetActive(true);

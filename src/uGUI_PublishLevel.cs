@@ -211,7 +211,7 @@ public class uGUI_PublishLevel : MonoBehaviour {
         
         postForm.AddField("Func", "UploadLevel");
         // The server checks this version number; a mismatch comes back as "Incorrect version".
-        postForm.AddField("Version", 3);
+        postForm.AddField("Version", Gamefile.gameVersion);
 		postForm.AddField("ID", id);
         postForm.AddField("Name", name);
         postForm.AddField("Desc", desc);

@@ -72,7 +72,7 @@ public class uGUI_Settings : MonoBehaviour {
         c_ThemeController = con.GetComponent<ThemeController>();
         canvasScaler = con.GetComponentInChildren<CanvasScaler>();
         tx_Title.text = langManager.GetTextValue("Button.Settings");
-        tx_VersionInfo.text = langManager.GetTextValue("String.GameVersion") + ": " + 3 + " (2.4.1)";
+        tx_VersionInfo.text = langManager.GetTextValue("String.GameVersion") + ": " + Gamefile.gameVersion + " (" + Gamefile.bundleVersion + ")";
         tx_Theme.text = langManager.GetTextValue("Text.Theme") + ":";
         tx_Language.text = langManager.GetTextValue("Text.Language") + ":";
         tx_SoundEffects.text = langManager.GetTextValue("Text.SoundEffects") + ":";
