@@ -72,10 +72,10 @@ public class MapBlockColor : MonoBehaviour {
                         // Meeting a different colour spawns one explosion per run. isExploding
                         // blocks repeats until Shutdown.
                         if(mb.colorID != colorID){
-							Transform _tbmTransform = mb.GetComponent<Transform>();
+							Transform blockTransform = mb.GetComponent<Transform>();
 							if(!isExploding){
 								isExploding = true;
-								Instantiate(objExplosion, new Vector3(_tbmTransform.transform.position.x, 1.3f, _tbmTransform.transform.position.z), Quaternion.identity);
+								Instantiate(objExplosion, new Vector3(blockTransform.position.x, 1.3f, blockTransform.position.z), Quaternion.identity);
 							}
 						}
 					}

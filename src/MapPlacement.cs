@@ -160,9 +160,9 @@ public class MapPlacement : MonoBehaviour
 
 		foreach (GameObject block in blocks)		// For every object we found... get its script
 		{
-			MapBlock blockID = block.GetComponent<MapBlock>();
+			MapBlock mapBlock = block.GetComponent<MapBlock>();
 
-			blockID.CheckIfValid();					// Check whether the block is a valid placement
+			mapBlock.CheckIfValid();					// Check whether the block is a valid placement
 		}
 	}
 
@@ -172,9 +172,9 @@ public class MapPlacement : MonoBehaviour
 
 		foreach (GameObject block in blocks)		// For every object we found... get its script
 		{
-			MapBlock blockID = block.GetComponent<MapBlock>();
+			MapBlock mapBlock = block.GetComponent<MapBlock>();
 
-			blockID.UncheckIfValid();				// Resets the block check coloration
+			mapBlock.UncheckIfValid();				// Resets the block check coloration
 		}
 	}
 
@@ -193,11 +193,11 @@ public class MapPlacement : MonoBehaviour
 			GameObject[] blocks = GameObject.FindGameObjectsWithTag("MapBlock");
 			foreach (GameObject unusedBlock in blocks)		// Go through all blocks, and clear the object
 			{												// that we are about to move. See if our block
-				MapBlock blockID = unusedBlock.GetComponent<MapBlock>();
+				MapBlock mapBlock = unusedBlock.GetComponent<MapBlock>();
 
-				if (blockID.blockID == obj.GetComponent<V2_ToolController>().blockID)	// See if the object's block ID matches
+				if (mapBlock.blockID == obj.GetComponent<V2_ToolController>().blockID)	// See if the object's block ID matches
 				{
-					blockID.inUse = false;												// clear it
+					mapBlock.inUse = false;												// clear it
 				}
 			}
 
@@ -279,10 +279,10 @@ public class MapPlacement : MonoBehaviour
 				break;
 			}
 
-			V2_ToolController setStuff = newTool.GetComponent<V2_ToolController>();
-			setStuff.toolID = toolID;													// Set them now
-			setStuff.blockID = block.GetComponent<MapBlock>().blockID;					// Set the block ID
-			setStuff.distanceFromPoint = Vector3.Distance(newTool.transform.position, distanceCheck);	// Set the distance from the check point
+			V2_ToolController newToolController = newTool.GetComponent<V2_ToolController>();
+			newToolController.toolID = toolID;													// Set them now
+			newToolController.blockID = block.GetComponent<MapBlock>().blockID;					// Set the block ID
+			newToolController.distanceFromPoint = Vector3.Distance(newTool.transform.position, distanceCheck);	// Set the distance from the check point
 		}
 
 		// Set back to nothing for placement

@@ -90,19 +90,19 @@ public class V2_ToolController : MonoBehaviour
 		{
 			// Layer 2 is Unity's built-in Ignore Raycast layer, so these side triggers do not
 			// block mouse picking of the tool itself.
-			GameObject localM							= new GameObject("fCollider");
-			localM.transform.SetParent(objColliders.transform, false);
-			localM.layer 								= 2;
-			localM.AddComponent<V2_ToolCollider>();
-			fCollider 								= localM.AddComponent(typeof(BoxCollider)) as BoxCollider;
+			GameObject localF							= new GameObject("fCollider");
+			localF.transform.SetParent(objColliders.transform, false);
+			localF.layer 								= 2;
+			localF.AddComponent<V2_ToolCollider>();
+			fCollider 								= localF.AddComponent(typeof(BoxCollider)) as BoxCollider;
 			fCollider.center                       	= new Vector3(0, 0.5f, 0.5f);
 			fCollider.size                         	= new Vector3(2.5f, 2.5f, 2.5f);
 			
-			GameObject localA 						= new GameObject("bCollider");
-			localA.transform.SetParent(objColliders.transform, false);
-			localA.layer 							= 2;
-			localA.AddComponent<V2_ToolCollider>();
-			bCollider 								= localA.AddComponent(typeof(BoxCollider)) as BoxCollider;
+			GameObject localB 						= new GameObject("bCollider");
+			localB.transform.SetParent(objColliders.transform, false);
+			localB.layer 							= 2;
+			localB.AddComponent<V2_ToolCollider>();
+			bCollider 								= localB.AddComponent(typeof(BoxCollider)) as BoxCollider;
 			bCollider.center                       	= new Vector3(0, 0.5f, -0.5f);
 			bCollider.size                         	= new Vector3(2.5f, 2.5f, 2.5f);
 			

@@ -37,14 +37,14 @@ public class V2_ToolMixer3Way : MonoBehaviour
 		int lID = ColorExtension.ColorToID(c_ToolControl.colorID_L);
 		int rID = ColorExtension.ColorToID(c_ToolControl.colorID_R);
 		int bID = ColorExtension.ColorToID(c_ToolControl.colorID_B);
-		bool isR1, isG, isB1;
+		bool isR, isG, isB;
 		if(lID == 0 || rID == 0 || bID == 0)
 		{
-			isR1 = true;
+			isR = true;
 		}
 		else
 		{
-			isR1 = false;
+			isR = false;
 		}
 		if(lID == 1 || rID == 1 || bID == 1)
 		{
@@ -56,16 +56,16 @@ public class V2_ToolMixer3Way : MonoBehaviour
 		}
 		if(lID == 2 || rID == 2 || bID == 2)
 		{
-			isB1 = true;
+			isB = true;
 		}
 		else
 		{
-			isB1 = false;
+			isB = false;
 		}
 		
 		// Only one red, one green and one blue input give white; any repeat or non-primary input,
 		// such as red, red and blue, explodes.
-		if(isR1 && isG && isB1)
+		if(isR && isG && isB)
 		{
 			myParSystem[0].startColor = c_ToolControl.colW;
 			myParSystem[1].startColor = c_ToolControl.colW;
