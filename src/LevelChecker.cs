@@ -334,7 +334,7 @@ public class LevelChecker : MonoBehaviour {
 				checkingObjectives = true;
 				b_MainMenu_LC.interactable = false;
 				b_Publish_LC.interactable = false;
-				StartCoroutine(TestingObjectingCheck());
+				StartCoroutine(TestingObjectiveCheck());
 			}
 			
 			// Ad
@@ -347,8 +347,8 @@ public class LevelChecker : MonoBehaviour {
 	/// completion, 2 for within 150% budget, 3 for within budget.
 	/// </summary>
 	void CheckGenericObj2 () {
-		int ultMuff = Mathf.RoundToInt(tScore + (tScore * 0.5f));
-		if (tCount <= ultMuff) {
+		int extendedBudget = Mathf.RoundToInt(tScore + (tScore * 0.5f));
+		if (tCount <= extendedBudget) {
 			img_Objective2.color = new Color (1f, 1f, 1f, 1f);
 			// Official levels are keyed by name and user-created levels by id, so the two counters
 			// never share a key.
@@ -472,7 +472,7 @@ public class LevelChecker : MonoBehaviour {
 		objectiveTick ++;
 	}
 
-	IEnumerator TestingObjectingCheck () {
+	IEnumerator TestingObjectiveCheck () {
 		yield return new WaitForSeconds (0.5f);
 		switch (objectiveTick) {
 		case 0:
