@@ -176,21 +176,21 @@ public class uGUI_SelectLevel : MonoBehaviour {
         MyGlobals myGlobals = GameObject.Find("GlobalController").GetComponent<MyGlobals>();
         TextAsset[] TextFiles = Resources.LoadAll<TextAsset>("Levels");
 
-        foreach (TextAsset tile in TextFiles)
+        foreach (TextAsset levelAsset in TextFiles)
         {
             GameObject level = Instantiate(obj_LevelEntry) as GameObject;
             Text my_Text = level.GetComponentInChildren<Text>();
             Button my_Button = level.GetComponentInChildren<Button>();
             
-            string xmlName = tile.name;
+            string xmlName = levelAsset.name;
             string levelNumber = string.Empty;
 
             my_Text.text = xmlName;
             // The stored result ranges from 0 to 4. Any other value leaves the button colour
             // unchanged and gives no points. For example, results 1, 3 and 4 across three levels
             // credit 1 + 3 + 1 = 5 points on the first run.
-            int popRandItemCurrent = PlayerPrefs.GetInt("o_Level" + xmlName, 0);
-            switch (popRandItemCurrent)
+            int levelResult = PlayerPrefs.GetInt("o_Level" + xmlName, 0);
+            switch (levelResult)
             {
                 case 0:
                     my_Button.image.color = new Color(1, 1, 1);
@@ -216,7 +216,7 @@ public class uGUI_SelectLevel : MonoBehaviour {
             // The first matching substring wins, so "_T" is tested before any number. "_1" is
             // never tested on its own, so "_11" cannot be taken for a shorter tag. A name that
             // matches no tag gets no parent and keeps its file name as its label.
-            if (tile.name.Contains("_T"))
+            if (levelAsset.name.Contains("_T"))
             {
                 // "cataN" acts as a marker in listLevels. Inserting at its index places each level
                 // just before it, so levels stay grouped in load order. The parallel
@@ -224,7 +224,7 @@ public class uGUI_SelectLevel : MonoBehaviour {
                 int i = myGlobals.listLevels.IndexOf("cataT");
                 // hasRemovedCata guards against inserting a second time when this screen is built
                 // again in the same session, because the markers are removed after the first pass.
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, countT.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, countT.ToString()); }
                 level.transform.SetParent(contT.transform, false);
                 my_Text.text = countT.ToString();
                 // Captured by the click handler so the started level knows its number within its
@@ -232,100 +232,100 @@ public class uGUI_SelectLevel : MonoBehaviour {
                 levelNumber = my_Text.text;
                 countT++;
             }
-            else if (tile.name.Contains("_5"))
+            else if (levelAsset.name.Contains("_5"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata5");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count5.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count5.ToString()); }
                 level.transform.SetParent(cont5.transform, false);
                 my_Text.text = count5.ToString();
                 levelNumber = my_Text.text;
                 count5++;
             }
-            else if (tile.name.Contains("_7"))
+            else if (levelAsset.name.Contains("_7"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata7");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count7.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count7.ToString()); }
                 level.transform.SetParent(cont7.transform, false);
                 my_Text.text = count7.ToString();
                 levelNumber = my_Text.text;
                 count7++;
             }
-            else if (tile.name.Contains("_9"))
+            else if (levelAsset.name.Contains("_9"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata9");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count9.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count9.ToString()); }
                 level.transform.SetParent(cont9.transform, false);
                 my_Text.text = count9.ToString();
                 levelNumber = my_Text.text;
                 count9++;
             }
-            else if (tile.name.Contains("_11"))
+            else if (levelAsset.name.Contains("_11"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata11");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count11.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count11.ToString()); }
                 level.transform.SetParent(cont11.transform, false);
                 my_Text.text = count11.ToString();
                 levelNumber = my_Text.text;
                 count11++;
             }
-            else if (tile.name.Contains("_13"))
+            else if (levelAsset.name.Contains("_13"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata13");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count13.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count13.ToString()); }
                 level.transform.SetParent(cont13.transform, false);
                 my_Text.text = count13.ToString();
                 levelNumber = my_Text.text;
                 count13++;
             }
-            else if (tile.name.Contains("_15"))
+            else if (levelAsset.name.Contains("_15"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata15");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count15.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count15.ToString()); }
                 level.transform.SetParent(cont15.transform, false);
                 my_Text.text = count15.ToString();
                 levelNumber = my_Text.text;
                 count15++;
             }
-            else if (tile.name.Contains("_17"))
+            else if (levelAsset.name.Contains("_17"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata17");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count17.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count17.ToString()); }
                 level.transform.SetParent(cont17.transform, false);
                 my_Text.text = count17.ToString();
                 levelNumber = my_Text.text;
                 count17++;
             }
-            else if (tile.name.Contains("_19"))
+            else if (levelAsset.name.Contains("_19"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata19");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count19.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count19.ToString()); }
                 level.transform.SetParent(cont19.transform, false);
                 my_Text.text = count19.ToString();
                 levelNumber = my_Text.text;
                 count19++;
             }
-            else if (tile.name.Contains("_21"))
+            else if (levelAsset.name.Contains("_21"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata21");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count21.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count21.ToString()); }
                 level.transform.SetParent(cont21.transform, false);
                 my_Text.text = count21.ToString();
                 levelNumber = my_Text.text;
                 count21++;
             }
-            else if (tile.name.Contains("_23"))
+            else if (levelAsset.name.Contains("_23"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata23");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count23.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count23.ToString()); }
                 level.transform.SetParent(cont23.transform, false);
                 my_Text.text = count23.ToString();
                 levelNumber = my_Text.text;
                 count23++;
             }
-            else if (tile.name.Contains("_25"))
+            else if (levelAsset.name.Contains("_25"))
             {
                 int i = myGlobals.listLevels.IndexOf("cata25");
-                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, tile.name); myGlobals.listLevelsNumber.Insert(i, count25.ToString()); }
+                if (!myGlobals.hasRemovedCata) { myGlobals.listLevels.Insert(i, levelAsset.name); myGlobals.listLevelsNumber.Insert(i, count25.ToString()); }
                 level.transform.SetParent(cont25.transform, false);
                 my_Text.text = count25.ToString();
                 levelNumber = my_Text.text;
@@ -380,23 +380,23 @@ public class uGUI_SelectLevel : MonoBehaviour {
             Destroy(Dchild);
         }
 
-        foreach (FileInfo temp in info)
+        foreach (FileInfo levelFile in info)
         {
-            GameObject lvlatem = Instantiate(obj_LevelEntry_MyLevels) as GameObject;
-            Text MyItemText = lvlatem.GetComponentInChildren<Text>();
-            Button[] MyItemButtons = lvlatem.GetComponentsInChildren<Button>();
+            GameObject levelEntry = Instantiate(obj_LevelEntry_MyLevels) as GameObject;
+            Text MyItemText = levelEntry.GetComponentInChildren<Text>();
+            Button[] MyItemButtons = levelEntry.GetComponentsInChildren<Button>();
             // The entry prefab's first Button in hierarchy order is taken as the play button.
             Button Levelbutton = MyItemButtons[0];
 
-            var model = Gamefile.GetLevelInfo(temp.FullName);
-            string xmlName = temp.Name;
+            var model = Gamefile.GetLevelInfo(levelFile.FullName);
+            string xmlName = levelFile.Name;
             MyItemText.text = model.Name;
 
-            lvlatem.transform.SetParent(obj_WindowCont_MyLevels.transform, false);
+            levelEntry.transform.SetParent(obj_WindowCont_MyLevels.transform, false);
             Levelbutton.onClick.AddListener(() =>
             {
-                GameObject loader2 = Instantiate(obj_LevelManager) as GameObject;
-                LevelManager levelLoader = loader2.GetComponent<LevelManager>();
+                GameObject loader = Instantiate(obj_LevelManager) as GameObject;
+                LevelManager levelLoader = loader.GetComponent<LevelManager>();
                 // Mode 1 marks a level the player made, and it is loaded by file name only.
                 levelLoader.XmlToLevelPlayer(xmlName, 1);
             });
@@ -422,26 +422,26 @@ public class uGUI_SelectLevel : MonoBehaviour {
 
         }
 
-        foreach (FileInfo temp in info)
+        foreach (FileInfo levelFile in info)
         {
-            GameObject lvlatem = Instantiate(obj_LevelEntry_Delete) as GameObject;
-            Text MyItemText = lvlatem.GetComponentInChildren<Text>();
-            Button[] MyItemButtons = lvlatem.GetComponentsInChildren<Button>();
+            GameObject levelEntry = Instantiate(obj_LevelEntry_Delete) as GameObject;
+            Text MyItemText = levelEntry.GetComponentInChildren<Text>();
+            Button[] MyItemButtons = levelEntry.GetComponentsInChildren<Button>();
             Button Levelbutton = MyItemButtons[0];
             // This relies on the prefab holding at least two Buttons, with the play button first
             // and the delete button second.
             Button delButton = MyItemButtons[1];
 
-            string xmlName = temp.Name;
-            FileInfo xmlFile = temp;
-            var model = Gamefile.GetLevelInfo(temp.FullName);
+            string xmlName = levelFile.Name;
+            FileInfo xmlFile = levelFile;
+            var model = Gamefile.GetLevelInfo(levelFile.FullName);
             MyItemText.text = string.Format("{0} (ID: {1})", model.Name, model.ID);
 
             // Downloaded results are read from "c_Level_" plus the ID, not from the file name, so
             // the colour stays with the level even if its file is renamed. The colours match the
             // built-in list, but no points are credited here.
-            var popRandItemCurrent = PlayerPrefs.GetInt("c_Level_" + model.ID, 0);
-            switch (popRandItemCurrent)
+            var levelResult = PlayerPrefs.GetInt("c_Level_" + model.ID, 0);
+            switch (levelResult)
             {
                 case 0:
                     Levelbutton.image.color = new Color(1, 1, 1);
@@ -460,11 +460,11 @@ public class uGUI_SelectLevel : MonoBehaviour {
                     break;
             }
 
-            lvlatem.transform.SetParent(obj_WindowCont_Downloaded.transform, false);
+            levelEntry.transform.SetParent(obj_WindowCont_Downloaded.transform, false);
             Levelbutton.onClick.AddListener(() =>
             {
-                GameObject loader2 = Instantiate(obj_LevelManager) as GameObject;
-                LevelManager levelLoader = loader2.GetComponent<LevelManager>();
+                GameObject loader = Instantiate(obj_LevelManager) as GameObject;
+                LevelManager levelLoader = loader.GetComponent<LevelManager>();
                 // Mode 3 marks a downloaded level.
                 levelLoader.XmlToLevelPlayer(xmlName, 3);
             });
