@@ -78,8 +78,7 @@ public class Gamefile : MonoBehaviour {
             // The output is always 64 lowercase hex characters.
             sb.Append(b.ToString("x2"));
         }
-        string hashCode = sb.ToString();
-        return hashCode;
+        return sb.ToString();
     }
     
     public static Assets.Scripts.User_Interface.Main_Menu.LevelModel GetLevelInfo(string xml)    {

@@ -99,8 +99,7 @@ public class LevelChecker : MonoBehaviour {
 
 		curLevelIndex = globals.listLevels.IndexOf(myLevel.levelName);
 		// On the last level in listLevels there is no next level, so the button is hidden.
-		if (curLevelIndex != globals.listLevels.Count - 1) {
-		} else {
+		if (curLevelIndex == globals.listLevels.Count - 1) {
 			b_NextLevel_LC.gameObject.SetActive(false);
 		}
 		

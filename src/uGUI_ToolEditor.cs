@@ -54,21 +54,20 @@ public class uGUI_ToolEditor : MonoBehaviour {
 			});
 		}
 		b_Destroy.onClick.AddListener(() => {
-			GameObject temp = editableObject;									//Caches the tool that's open in the editor
 			GameObject[] mapBlocks = GameObject.FindGameObjectsWithTag("MapBlock");
-			V2_ToolController c_Temp = temp.GetComponent<V2_ToolController>();
+			V2_ToolController c_EditableObject = editableObject.GetComponent<V2_ToolController>();
 			foreach (GameObject mapBlock in mapBlocks) {
 				MapBlock c_MapBlock = mapBlock.GetComponent<MapBlock>();
 				// Frees every map block whose blockID matches the tool's, so the spot can be used
 				// again.
-				if (c_MapBlock.blockID == c_Temp.blockID) {						//Frees the block the target tool is stuck at
+				if (c_MapBlock.blockID == c_EditableObject.blockID) {						//Frees the block the target tool is stuck at
 					c_MapBlock.inUse = false;
 				}
 			}
 			// Refunds the spend by tool type: reflector 50, 2-way mixer 125, 2-way splitter 300,
 			// 3-way mixer 175, 3-way splitter 400; other IDs refund nothing. These must match what
 			// placement charges.
-			switch (c_Temp.toolID) {
+			switch (c_EditableObject.toolID) {
 				case 3:
 					myChecker.tCount -= 50;
 					break;
