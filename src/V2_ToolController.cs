@@ -14,12 +14,12 @@ public class V2_ToolController : MonoBehaviour
 		// INSPECTOR VARIABLES
 		
 		public int toolID;
+		public int blockID;
 		/// <summary>
 		/// colorID doubles as the emitted colour for emitters and the expected colour for
 		/// receivers; both use 0 red, 1 green, 2 blue, 3 white, 4 black, 5 yellow, 6 magenta, 7
 		/// cyan.
 		/// </summary>
-		public int blockID;
 		public int colorID;
 		public float distanceFromPoint;
 		
