@@ -55,13 +55,13 @@ public class V2_ToolSplitter : MonoBehaviour {
                 myParSystem[2].startColor = c_ToolControl.colB;
                 myParSystem[3].startColor = c_ToolControl.colB;
                 break;
-            case 3: // Yellow
+            case 3: // White
                 myParSystem[0].startColor = c_ToolControl.colY;
                 myParSystem[1].startColor = c_ToolControl.colY;
                 myParSystem[2].startColor = c_ToolControl.colC;
                 myParSystem[3].startColor = c_ToolControl.colC;
                 break;
-            case 4: // White
+            case 4: // Black
                 myParSystem[0].startColor = c_ToolControl.colX;
                 myParSystem[1].startColor = c_ToolControl.colX;
                 myParSystem[2].startColor = c_ToolControl.colX;
