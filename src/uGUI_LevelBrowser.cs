@@ -353,8 +353,8 @@ public class uGUI_LevelBrowser : MonoBehaviour {
         tx_LevelBudget.text = langManager.GetTextValue("Text.Objective") + ": " + langManager.GetTextValue("String.Objective") + " $" + results[7];
         // Throws if the version field is not an integer.
         Int32 versionCache = System.Convert.ToInt32(results[8]);
-        // Levels from version 3 or lower can be played or downloaded; newer ones only show the
-        // version warning.
+        // Levels from this game's version or lower can be played or downloaded; newer ones only
+        // show the version warning.
         if (versionCache <= Gamefile.gameVersion)
         {
             b_Play.gameObject.SetActive(true);
