@@ -70,9 +70,9 @@ public class Gamefile : MonoBehaviour {
         //LevelData elements are removed before hashing.
         xml.Descendants("LevelData").Remove();
         // Removing carriage returns makes the hash the same for CRLF and LF line endings.
-        byte[] data1 = Encoding.UTF8.GetBytes(xml.ToString().Replace("\r", string.Empty));
+        byte[] data = Encoding.UTF8.GetBytes(xml.ToString().Replace("\r", string.Empty));
         var sha2 = new SHA256Managed();
-        byte[] hash = sha2.ComputeHash(data1);
+        byte[] hash = sha2.ComputeHash(data);
         var sb = new StringBuilder();
         foreach (byte b in hash) {
             // The output is always 64 lowercase hex characters.
