@@ -55,7 +55,6 @@ public class uGUI_NewLevel : MonoBehaviour {
 			} else {
                 // Create new level.
                 GameObject levelManager = Instantiate (obj_LevelManager) as GameObject;
-                // The saved size is square, with the same value for both axes, for example 7x7.
                 LevelManager levelManagerInstance = levelManager.GetComponent<LevelManager> ();
 
                 // Give level a name.
@@ -63,6 +62,7 @@ public class uGUI_NewLevel : MonoBehaviour {
                 levelManagerInstance.levelDesc = if_Desc.text;
 
                 // Give level a base size.
+                // The saved size is square, with the same value for both axes, for example 7x7.
                 levelManagerInstance.levelSizeX = (int)sl_Size.value;
                 levelManagerInstance.levelSizeY = (int)sl_Size.value;
 
